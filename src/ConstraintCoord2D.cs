@@ -21,8 +21,8 @@ public struct ConstraintCoord2D
 
     public Vector2 Clamp(Vector2 position)
     {
-        xAxis.Clamp(position.x);
-        yAxis.Clamp(position.y);
+        position.x = xAxis.Clamp(position.x);
+        position.y = yAxis.Clamp(position.y);
         return position;
     }
     /// <summary>

@@ -1,3 +1,4 @@
+using OBTAVEL_Prototype;
 using UnityEngine;
 
 namespace Platformer.LevelLogic

@@ -1,3 +1,4 @@
+using OBTAVEL_Prototype;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,4 @@
+namespace SpaceMap.Chests
+{
+    public enum ChestType { Basic }
+}

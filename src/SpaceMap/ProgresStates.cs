@@ -1,0 +1,7 @@
+namespace SpaceMap
+{
+    /// <summary>
+    /// The planets whose boss can be beaten.
+    /// </summary>
+    public enum ProgresStates { LavaPlanet, StonePlanet, WaterPlanet }
+}
