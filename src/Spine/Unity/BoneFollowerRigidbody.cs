@@ -136,7 +136,7 @@ namespace Spine.Unity
                 debug = true;
             }
             else
-                localScale = thisTransform.localScale;
+                localScale = new Vector3(thisTransform.localScale.x, Mathf.Abs(thisTransform.localScale.y), thisTransform.localScale.z); // the flip below sets y's sign anew each step
             if (followSkeletonFlip)
             {
                 // Y scale is negated when exactly one of flipX or flipY is set. For example, flipX
