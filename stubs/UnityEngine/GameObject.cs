@@ -90,7 +90,8 @@ public sealed class GameObject : Object
     internal override void DestroyNow()
     {
         if (destroyed) return;
-        if (activeInHierarchy) Propagate(false);
+        // OnDisable through the whole tree while all of it is still alive, as Unity.
+        foreach (var m in GetComponentsInChildren<MonoBehaviour>()) m.Deactivate();
         transform.Detach();
         Kill();
     }
