@@ -226,6 +226,7 @@ public class BossTests : EngineTest
             "explosionSound", SceneBuilder.Clip("boom"));
         W.Kids<ParticleSystem>(turret, "destroyParticle", "destroyExplosion", "smokeOnTurretEffect");
         W.Kids<BulletsParticleControll>(turret, "bullets");
+        W.Kids<Transform>(turret, "gun", "seatPoint");
         SceneBuilder.Activate(turret);
         var ui = PlatformerUI.Instance;
         var cancel = ui.GetComponentInChildren<Button>(true);

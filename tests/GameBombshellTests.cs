@@ -33,6 +33,7 @@ public class GameBombshellTests : EngineTest
             bomb.AddComponent<Bombshell>();
             var go = Make("Bombshell");
             light = Make("Light", go.transform);
+            Add<PanelCooldown>(go, "fillImage", Add<UnityEngine.UI.Image>(Make("Fill", go.transform)));
             loot = Add<LootBombshelAutoTarget>(go, "lightActivate", light, "bombPrefab", bomb,
                 "targetLayer", (LayerMask)(1 << EnemyLayer), "layerForRaycast", (LayerMask)(1 << EnemyLayer | 1 << WallLayer));
             go.SetActive(true);

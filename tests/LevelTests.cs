@@ -116,8 +116,11 @@ public class LevelTests : EngineTest
         var door = SceneBuilder.WaterRoom(new Vector3(40, 0)).secondDoor;
         var go = SceneBuilder.Make("Turret");
         SceneBuilder.Add<BoxCollider2D>(go).isTrigger = true;
-        SceneBuilder.Activate(SceneBuilder.Add<TurretControllWater>(go, "finalDoor", door,
-            "flyDronesPoolManager", W.Kid<Platformer.Enemy.EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", W.DronePrefab(), "spawnInterval", 0.02f)));
+        var turret = SceneBuilder.Add<TurretControllWater>(go, "finalDoor", door,
+            "flyDronesPoolManager", W.Kid<Platformer.Enemy.EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", W.DronePrefab(), "spawnInterval", 0.02f));
+        W.Kids<Transform>(turret, "gun", "seatPoint");
+        W.Kids<BulletsParticleControll>(turret, "bullets");
+        SceneBuilder.Activate(turret);
         EngineHost.Frame();
         W.Walk(player, 0);
         Assert.True(PlatformerUI.Instance.IsControllHidden);

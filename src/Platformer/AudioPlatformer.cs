@@ -38,8 +38,6 @@ namespace Platformer
 
         public void RegistrAudioSource(AudioSource audioSource, AudioGroups group, float volume = 1, bool loop = false)
         {
-            if (!audioSource)
-                return;
             audioSource.loop = loop;
             sources[audioSource] = volume;
             Apply(audioSource, volume, GameSettings.IsSoundsEnabled());

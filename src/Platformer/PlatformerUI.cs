@@ -39,12 +39,9 @@ namespace Platformer
         private void Awake()
         {
             Instance = this;
-            if (swipeController)
-                swipeController.OnSwipe += SwipeController_OnSwipe;
-            if (cancelButton)
-                cancelButton.onClick.AddListener(CancelButton_OnClick);
-            if (swipeArrow)
-                swipeArrow.SetActive(false);
+            swipeController.OnSwipe += SwipeController_OnSwipe;
+            cancelButton.onClick.AddListener(CancelButton_OnClick);
+            swipeArrow.SetActive(false);
             HideCancelButton();
         }
 
@@ -57,14 +54,13 @@ namespace Platformer
         private void Update()
         {
             // The controls fade on unscaled time, so they also show and hide in a pause.
-            if (controlsGroup && controlsGroup.alpha != controlsAlphaTarget)
+            if (controlsGroup.alpha != controlsAlphaTarget)
                 controlsGroup.alpha = Mathf.MoveTowards(controlsGroup.alpha, controlsAlphaTarget, controlsFadeSpeed * Time.unscaledDeltaTime);
         }
 
         public void HideUI(bool isHide)
         {
-            if (hudRoot)
-                hudRoot.SetActive(!isHide);
+            hudRoot.SetActive(!isHide);
         }
 
         /// <summary>
@@ -75,8 +71,6 @@ namespace Platformer
             IsControllHidden = isHide;
             controlsAlphaTarget = isHide ? 0 : 1;
             controlsFadeSpeed = duration > 0 ? 1 / duration : 0;
-            if (!controlsGroup)
-                return;
             controlsGroup.interactable = !isHide;
             controlsGroup.blocksRaycasts = !isHide;
             if (duration <= 0)
@@ -95,8 +89,6 @@ namespace Platformer
             waitDirection = direction;
             this.onSwipe = onSwipe;
             onSwipeCancel = onCancel;
-            if (!swipeArrow)
-                return;
             swipeArrow.SetActive(true);
             swipeArrow.transform.localEulerAngles = Vector3.forward * ArrowAngle(direction);
         }
@@ -109,15 +101,13 @@ namespace Platformer
             if (hideControll)
                 HideControllUI(true);
             this.onCancel = onCancel;
-            if (cancelButton)
-                cancelButton.gameObject.SetActive(true);
+            cancelButton.gameObject.SetActive(true);
         }
 
         public void HideCancelButton()
         {
             onCancel = null;
-            if (cancelButton)
-                cancelButton.gameObject.SetActive(false);
+            cancelButton.gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -134,8 +124,7 @@ namespace Platformer
             if (!isWaitSwipe)
                 return;
             isWaitSwipe = false;
-            if (swipeArrow)
-                swipeArrow.SetActive(false);
+            swipeArrow.SetActive(false);
             var callback = waitDirection == SwipeDirection.Any || direction == waitDirection ? onSwipe : onSwipeCancel;
             onSwipe = onSwipeCancel = null;
             callback?.Invoke();

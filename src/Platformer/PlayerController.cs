@@ -45,7 +45,7 @@ namespace Platformer
                 || (PlatformerUI.Instance && PlatformerUI.Instance.IsControllHidden);
         }
 
-        public int GetPlayerFaceDirection() => playerRenderer && !playerRenderer.IsFaceRotatedRight ? -1 : 1;
+        public int GetPlayerFaceDirection() => playerRenderer.IsFaceRotatedRight ? 1 : -1;
 
         public void PushInDirection(Vector2 force, float duration)
         {
@@ -60,8 +60,7 @@ namespace Platformer
 
         private void StatsPlayer_OnTakeDamage(StatsSystem.DamageEventHandler damage)
         {
-            if (playerRenderer)
-                playerRenderer.ShowFlashHit(damage);
+            playerRenderer.ShowFlashHit(damage);
             float health = statsPlayer.CurrentHealthPercent();
             var ui = PlatformerUI.Instance;
             if (!ui || !ui.healthBarPlatformer)
@@ -72,8 +71,7 @@ namespace Platformer
 
         private void StatsPlayer_OnDied(StatsSystem stats)
         {
-            if (playerRenderer)
-                playerRenderer.SetDie(true);
+            playerRenderer.SetDie(true);
             playerSounds.PlayDieSound();
         }
 

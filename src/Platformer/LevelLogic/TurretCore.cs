@@ -24,7 +24,7 @@ namespace Platformer.LevelLogic
 
         protected void Awake()
         {
-            defaultGunAngle = gun ? gun.localEulerAngles.z : 0f;
+            defaultGunAngle = gun.localEulerAngles.z;
         }
 
         private void OnTriggerEnter2D(Collider2D collision)
@@ -40,10 +40,7 @@ namespace Platformer.LevelLogic
         public virtual void InitTurret()
         {
             isBusy = true;
-            if (seatPoint)
-            {
-                PlayerController.CurrentPlayer.transform.position = seatPoint.position;
-            }
+            PlayerController.CurrentPlayer.transform.position = seatPoint.position;
             PlatformerUI.Instance.HideControllUI(true);
         }
 
@@ -52,7 +49,7 @@ namespace Platformer.LevelLogic
         /// </summary>
         public void Aim(float inputAngle)
         {
-            if (isBusy && gun)
+            if (isBusy)
             {
                 gun.localEulerAngles = new Vector3(0f, 0f, CalculateAngle(inputAngle));
             }
@@ -73,14 +70,8 @@ namespace Platformer.LevelLogic
         /// </summary>
         public void SetDefaultParams()
         {
-            if (bullets)
-            {
-                bullets.Stop();
-            }
-            if (gun)
-            {
-                gun.localEulerAngles = new Vector3(0f, 0f, defaultGunAngle);
-            }
+            bullets.Stop();
+            gun.localEulerAngles = new Vector3(0f, 0f, defaultGunAngle);
             isBusy = false;
             PlatformerUI.Instance.HideControllUI(false);
         }

@@ -11,7 +11,7 @@ namespace Platformer.UI
 
         public void PlayPlayerBreathingSound()
         {
-            if (!breathingSound || breathingSound.isPlaying)
+            if (breathingSound.isPlaying)
                 return;
             // Registered here, since AudioPlatformer may wake after this bar.
             if (AudioPlatformer.Instance)
@@ -23,8 +23,7 @@ namespace Platformer.UI
 
         public void StopPlayerBreathingSound()
         {
-            if (breathingSound)
-                breathingSound.Stop();
+            breathingSound.Stop();
         }
     }
 }

@@ -29,8 +29,7 @@ namespace Platformer.UI
 
         private void UpdateFill()
         {
-            if (fillImage)
-                fillImage.fillAmount = IsCooldownNow ? (cooldownEnd - Time.time) / cooldownDuration : 0;
+            fillImage.fillAmount = IsCooldownNow ? (cooldownEnd - Time.time) / cooldownDuration : 0;
         }
     }
 }
