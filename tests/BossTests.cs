@@ -240,6 +240,7 @@ public class BossTests : EngineTest
         Assert.Equal(0.7f, crack.color.a, 3);
         Assert.True(W.Named(turret, "smokeOnTurretEffect").GetComponent<ParticleSystem>().isPlaying);
         cancel.OnPointerClick(null);
+        EngineHost.Frame();
         Assert.False(ui.IsControllHidden || cancel.gameObject.activeSelf || W.Drones().Any());
 
         W.Walk(player, -10);
@@ -254,6 +255,7 @@ public class BossTests : EngineTest
         EngineHost.Run(3);
         turret.statsSystem.KillSelf();
         Assert.True(W.Named(turret, "destroyExplosion").GetComponent<ParticleSystem>().isPlaying);
+        EngineHost.Frame();
         Assert.False(W.Drones().Any());
         Assert.True(ui.IsControllHidden);
         EngineHost.Run(1.1f);

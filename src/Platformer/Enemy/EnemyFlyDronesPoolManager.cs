@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Platformer.Enemy
 {
     /// <summary>
-    /// Spawns flying drones (a prefab with a StatsSystem) one by one at its position, reusing the
-    /// dead ones, and tells when every drone it spawned is dead.
+    /// Spawns flying drones (a prefab with a StatsSystem) one by one at its position, and tells
+    /// when every drone it spawned is dead.
     /// </summary>
     public class EnemyFlyDronesPoolManager : MonoBehaviour
     {
@@ -66,15 +66,13 @@ namespace Platformer.Enemy
             isRemoving = true;
             foreach (StatsSystem drone in drones.ToArray())
             {
-                if (drone && drone.gameObject.activeSelf && !drone.IsDied)
+                if (isKillOnRemove)
                 {
-                    if (isKillOnRemove)
-                    {
-                        drone.KillSelf();
-                    }
-                    drone.gameObject.SetActive(false);
+                    drone.KillSelf();
                 }
+                Destroy(drone.gameObject);
             }
+            drones.Clear();
             isRemoving = false;
         }
 
@@ -86,8 +84,10 @@ namespace Platformer.Enemy
                 return;
             }
             bool isAgression = queue.Dequeue();
-            StatsSystem drone = TakeFreeDrone();
+            StatsSystem drone = Instantiate(dronePrefab).GetComponent<StatsSystem>();
             drone.transform.position = transform.position;
+            drone.OnDied += Drone_OnDied;
+            drones.Add(drone);
             IElementInPool element = drone.GetComponent<IElementInPool>();
             if (element != null)
             {
@@ -95,43 +95,12 @@ namespace Platformer.Enemy
             }
         }
 
-        private StatsSystem TakeFreeDrone()
-        {
-            for (int i = drones.Count - 1; i >= 0; i--)
-            {
-                StatsSystem drone = drones[i];
-                if (drone && drone.gameObject.activeSelf)
-                {
-                    continue;
-                }
-                if (drone)
-                {
-                    drone.gameObject.SetActive(true);
-                    // A dead drone is reused only if its stats came back on enable.
-                    if (!drone.IsDied)
-                    {
-                        return drone;
-                    }
-                    drone.gameObject.SetActive(false);
-                    Destroy(drone.gameObject);
-                }
-                drones.RemoveAt(i);
-            }
-            StatsSystem newDrone = Instantiate(dronePrefab).GetComponent<StatsSystem>();
-            newDrone.gameObject.SetActive(true);
-            newDrone.OnDied += Drone_OnDied;
-            drones.Add(newDrone);
-            return newDrone;
-        }
-
         private void Drone_OnDied(StatsSystem drone)
         {
-            drone.gameObject.SetActive(false);
-            if (PlayerController.CurrentPlayer)
-            {
-                PlayerController.CurrentPlayer.playerSounds.EnemyDie();
-            }
-            if (!isRemoving && queue.Count == 0 && !drones.Exists(d => d && d.gameObject.activeSelf && !d.IsDied))
+            drones.Remove(drone);
+            Destroy(drone.gameObject);
+            PlayerController.CurrentPlayer.playerSounds.EnemyDie();
+            if (!isRemoving && queue.Count == 0 && drones.Count == 0)
             {
                 OnDieAllDrones?.Invoke();
             }
