@@ -7,14 +7,12 @@ namespace Platformer.Enemy
         /// </summary>
         public void ActivateAttention()
         {
-            if (attentionLabelSpriteRenderer)
-                attentionLabelSpriteRenderer.enabled = true;
+            attentionLabelSpriteRenderer.enabled = true;
         }
 
         public void ResetAttention()
         {
-            if (attentionLabelSpriteRenderer)
-                attentionLabelSpriteRenderer.enabled = false;
+            attentionLabelSpriteRenderer.enabled = false;
         }
     }
 }
