@@ -14,16 +14,19 @@ namespace Platformer.Attack
 
         private ParticleSystem bullets;
 
-        private ParticleSystem Bullets => bullets ? bullets : (bullets = GetComponent<ParticleSystem>());
+        private void Awake()
+        {
+            bullets = GetComponent<ParticleSystem>();
+        }
 
         public void Play()
         {
-            Bullets.Play();
+            bullets.Play();
         }
 
         public void Stop()
         {
-            Bullets.Stop();
+            bullets.Stop();
         }
 
         private void OnParticleCollision(GameObject other)

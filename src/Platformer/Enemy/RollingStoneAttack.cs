@@ -17,7 +17,7 @@ namespace Platformer.Enemy
 
         private Rigidbody2D body;
         private StatsSystem boss;
-        private float direction = -1f;
+        private float direction;
         private bool hasHurt;
 
         private void Awake()
@@ -28,10 +28,7 @@ namespace Platformer.Enemy
         private void Start()
         {
             // The side is chosen once, so the stone rolls on past the player.
-            if (PlayerController.CurrentPlayer)
-            {
-                direction = Mathf.Sign(PlayerController.CurrentPlayer.transform.position.x - transform.position.x);
-            }
+            direction = Mathf.Sign(PlayerController.CurrentPlayer.transform.position.x - transform.position.x);
         }
 
         private void FixedUpdate()

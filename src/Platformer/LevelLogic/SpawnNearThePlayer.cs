@@ -21,7 +21,7 @@ namespace Platformer.LevelLogic
             Vector3 playerPosition = PlayerController.CurrentPlayer.transform.position;
             for (int i = 0; i < count; i++)
             {
-                GameObject crystal = crystals.Find(item => item && !item.activeSelf);
+                GameObject crystal = crystals.Find(item => !item.activeSelf);
                 if (!crystal)
                 {
                     crystal = Instantiate(crystalPrefab, transform);
@@ -36,10 +36,7 @@ namespace Platformer.LevelLogic
         {
             foreach (GameObject crystal in crystals)
             {
-                if (crystal)
-                {
-                    crystal.SetActive(false);
-                }
+                crystal.SetActive(false);
             }
         }
     }
