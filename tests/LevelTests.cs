@@ -133,12 +133,18 @@ public class LevelTests : EngineTest
         Assert.True(W.IsOpen(door));
         Assert.False(PlatformerUI.Instance.IsControllHidden);
 
+        door.CloseCoupleDoor(SwipeDirection.Down);
         W.Walk(player, -10);
         W.Walk(player, 0);
+        turret.ActivateBullets();
         EngineHost.Run(7.5f);
         Assert.Equal(50, W.Drones().Length);
-        EngineHost.Run(1);
+        Assert.False(W.IsOpen(door));
+        EngineHost.Run(1.5f);
         Assert.Empty(W.Drones());
+        Assert.True(W.IsOpen(door));
+        Assert.False(PlatformerUI.Instance.IsControllHidden);
+        Assert.False(W.Named(turret, "bullets").GetComponent<ParticleSystem>().isPlaying);
     }
 
     [Fact]
@@ -243,5 +249,18 @@ public class LevelTests : EngineTest
         Assert.Equal(-1, go.transform.localScale.y);
         EngineHost.Frame(0.02f);
         Assert.Equal(-1, go.transform.localScale.y);
+
+        // As a direct child of the skeleton, a still bone keeps the body still on it.
+        renderer.transform.position = new Vector3(10, 5);
+        renderer.transform.rotation = Quaternion.Euler(0, 0, 90);
+        go.transform.SetParent(renderer.transform);
+        bone.worldX = 2;
+        bone.worldY = 1;
+        for (int i = 0; i < 3; i++)
+        {
+            EngineHost.Frame(0.1f);
+            Assert.Equal(new Vector2(9, 7), body.position);
+            Assert.Equal(120, body.rotation, 3);
+        }
     }
 }

@@ -56,9 +56,9 @@ namespace SpaceMap
             if (www.error == null) {
                 try {
                     DateTime worldTime = DateTime.Parse(www.text).ToUniversalTime();
-                    // Stored as server time minus local time, measured once at startup and reused
-                    // for every later read.
-                    timeOffset = worldTime.Subtract(DateTime.Now);
+                    // Stored as local UTC minus server UTC, measured once at startup and reused
+                    // for every later read, so SubtractOffset gives the server's clock in local time.
+                    timeOffset = DateTime.UtcNow.Subtract(worldTime);
                     timeIsUpdated = true;
                     yield break;
                 } catch {

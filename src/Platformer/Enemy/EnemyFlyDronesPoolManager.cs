@@ -43,8 +43,8 @@ namespace Platformer.Enemy
         public bool IsCanSpawnMore() => queue.Count > 0;
 
         /// <summary>
-        /// Clears the queue and, after the delay, takes every live drone away: killed through its
-        /// StatsSystem (isKill) or just deactivated. OnDieAllDrones does not fire for this.
+        /// Clears the queue and, after the delay, takes every live drone away (killed through its
+        /// StatsSystem first when isKill); then OnDieAllDrones fires once.
         /// </summary>
         public void DeactivateAllDrones(bool isKill, float delay)
         {
@@ -74,6 +74,7 @@ namespace Platformer.Enemy
             }
             drones.Clear();
             isRemoving = false;
+            OnDieAllDrones?.Invoke();
         }
 
         private void SpawnNext()

@@ -75,8 +75,8 @@ namespace Platformer.LevelLogic
                 }
                 if (Time.time > timeExit)
                 { // Если вышло время, выключаем всех дронов;
-                    // After the grace window, leftover drones are removed without the door opening
-                    // here.
+                    // After the grace window, leftover drones are removed; the pool's OnDieAllDrones
+                    // then ends the fight.
                     flyDronesPoolManager.DeactivateAllDrones(false, 0f);
                     break;
                 }

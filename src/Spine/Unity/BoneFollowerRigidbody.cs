@@ -107,13 +107,13 @@ namespace Spine.Unity
             Transform thisTransform = transform;
             if (thisTransform.parent == skeletonTransform)
             {
-                // As a direct child of the skeleton, the bone coordinates are rotated by this
-                // transform and added to the current position.
+                // As a direct child of the skeleton, the bone coordinates are mapped to the world
+                // by the skeleton's transform, and the rotation adds the skeleton's z angle.
                 Vector3 pos = new Vector3(bone.worldX, bone.worldY, followZPosition ? 0f : thisTransform.localPosition.z);
-                pos = transform.TransformDirection(pos);
-                _2dRigidBody.MovePosition(transform.position + pos); //Vector2 is implicitly convertible to Vector3 (inverse not true)
+                pos = skeletonTransform.TransformPoint(pos);
+                _2dRigidBody.MovePosition(pos); //Vector2 is implicitly convertible to Vector3 (inverse not true)
 
-                if (followBoneRotation) _2dRigidBody.MoveRotation(bone.WorldRotationX);
+                if (followBoneRotation) _2dRigidBody.MoveRotation(skeletonTransform.rotation.eulerAngles.z + bone.WorldRotationX);
             }
             else
             {
