@@ -27,7 +27,6 @@ public class TableOfResults : MonoBehaviour
     public float LevelTime => levelTime;
     public bool IsTimerPaused => isTimerPaused;
     public int UsedRockets => usedRockets;
-    public ChestType ChestType => chestType;
 
     private void Awake()
     {

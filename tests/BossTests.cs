@@ -21,15 +21,15 @@ public class BossTests : EngineTest
         SceneBuilder.Add<StatsSystem>(go, "maxHealth", 1000);
         var stone = EngineHost.CreatePrefab("Stone");
         stone.AddComponent<RollingStoneAttack>();
-        var boss = SceneBuilder.Add<LavaBossLogic>(go, "animator", W.Kid<SkeletonAnimatorHandler>(go, "Skeleton").gameObject,
-            "droneManager", W.Kid<EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", W.DronePrefab()),
-            "emergingCrystalSpawn", W.Kid<SpawnNearThePlayer>(go, "Crystals", "crystalPrefab", EngineHost.CreatePrefab("Crystal")),
+        var boss = SceneBuilder.Add<LavaBossLogic>(go, "animator", LevelHelpers.Kid<SkeletonAnimatorHandler>(go, "Skeleton").gameObject,
+            "droneManager", LevelHelpers.Kid<EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", LevelHelpers.DronePrefab()),
+            "emergingCrystalSpawn", LevelHelpers.Kid<SpawnNearThePlayer>(go, "Crystals", "crystalPrefab", EngineHost.CreatePrefab("Crystal")),
             "rollingStonePrefab", stone, "audioDie", SceneBuilder.Clip("die"), "rolingStoneSound", SceneBuilder.Clip("roll"),
             "angrySound", SceneBuilder.Clips("angry"), "erthquaqeAudio", SceneBuilder.Clip("quake"),
             "moveArea", new ConstraintCoord(-50, 50), "movementSpeed", 3);
-        W.Kids<ParticleSystem>(boss, "avalancheOfStones", "fallOfStalactites", "avalancheStalactites", "takeDamageParticle", "fireParticle");
-        W.Kids<Transform>(boss, "attackPoint", "spawnPointStone", "friendPosition", "blockWayObject", "rollingStoneMoveOnTop");
-        W.Kids<AudioSource>(boss, "fireSound", "attakOneHendSound");
+        LevelHelpers.Kids<ParticleSystem>(boss, "avalancheOfStones", "fallOfStalactites", "avalancheStalactites", "takeDamageParticle", "fireParticle");
+        LevelHelpers.Kids<Transform>(boss, "attackPoint", "spawnPointStone", "friendPosition", "blockWayObject", "rollingStoneMoveOnTop");
+        LevelHelpers.Kids<AudioSource>(boss, "fireSound", "attakOneHendSound");
         return SceneBuilder.Activate(boss);
     }
 
@@ -39,16 +39,16 @@ public class BossTests : EngineTest
         SceneBuilder.Add<StatsSystem>(go, "maxHealth", 1000);
         var death = go.AddComponent<PolygonCollider2D>();
         death.enabled = false;
-        var boss = SceneBuilder.Add<StoneBossLogic>(go, "animator", W.Kid<SkeletonAnimatorHandler>(go, "Skeleton").gameObject,
+        var boss = SceneBuilder.Add<StoneBossLogic>(go, "animator", LevelHelpers.Kid<SkeletonAnimatorHandler>(go, "Skeleton").gameObject,
             "attackDelay", 4, "deathCollider", death, "headCollider", SceneBuilder.Add<CircleCollider2D>(go, "m_Radius", 3),
-            "cameraMaximum", W.Go(go, "Max", new Vector3(30, 20)).transform, "repulsionLayers", (LayerMask)1,
-            "repulsionForce", new Vector2(-30, 10), "dronePool", W.Kid<EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", W.DronePrefab()),
+            "cameraMaximum", LevelHelpers.Go(go, "Max", new Vector3(30, 20)).transform, "repulsionLayers", (LayerMask)1,
+            "repulsionForce", new Vector2(-30, 10), "dronePool", LevelHelpers.Kid<EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", LevelHelpers.DronePrefab()),
             "basicAttackSound", SceneBuilder.Clip("hit"));
-        W.Kids<ParticleSystem>(boss, "repulsionParticle", "cutterParticle");
-        W.Kids<AudioSource>(boss, "repulsionSound", "sawActiveSound");
-        W.Kids<PoolManager>(boss, "trashTube");
-        W.Kids<CircleCollider2D>(boss, "frontSaw");
-        W.Kids<ConveyorLogic>(boss, "conveyorLogic");
+        LevelHelpers.Kids<ParticleSystem>(boss, "repulsionParticle", "cutterParticle");
+        LevelHelpers.Kids<AudioSource>(boss, "repulsionSound", "sawActiveSound");
+        LevelHelpers.Kids<PoolManager>(boss, "trashTube");
+        LevelHelpers.Kids<CircleCollider2D>(boss, "frontSaw");
+        LevelHelpers.Kids<ConveyorLogic>(boss, "conveyorLogic");
         return SceneBuilder.Activate(boss);
     }
 
@@ -56,7 +56,7 @@ public class BossTests : EngineTest
     public void LavaBossAttacksOnScreenAndItsDeathSavesThePlanet()
     {
         PlayGamesPlatform.Account = "player";
-        var player = W.Level(Vector3.zero);
+        var player = LevelHelpers.Level(Vector3.zero);
         var boss = Lava(new Vector3(80, 0));
         var stats = boss.GetComponent<StatsSystem>();
         var animator = boss.GetComponentInChildren<Animator>();
@@ -79,7 +79,7 @@ public class BossTests : EngineTest
 
         stats.KillSelf();
         Assert.True(LoadPlatformer.IsPlanetBeaten(ProgresStates.LavaPlanet));
-        Assert.False(W.Named(boss, "blockWayObject").activeSelf || bar.activeSelf);
+        Assert.False(LevelHelpers.Named(boss, "blockWayObject").activeSelf || bar.activeSelf);
         Assert.True(player.statsPlayer.IsInvulnerable);
         Assert.Equal(100, PlayGamesPlatform.Instance.Progress["ACHIEVEMENT_ID_BEFORE_HELL_2"]);
     }
@@ -87,7 +87,7 @@ public class BossTests : EngineTest
     [Fact]
     public void LavaBossBacksOffAfterDamageInARow()
     {
-        W.Level(Vector3.zero);
+        LevelHelpers.Level(Vector3.zero);
         var boss = Lava(new Vector3(5, 0));
         var stats = boss.GetComponent<StatsSystem>();
         var animator = boss.GetComponentInChildren<Animator>();
@@ -111,7 +111,7 @@ public class BossTests : EngineTest
     [Fact]
     public void StoneBossCyclesAttacksAndThrowsThePlayerBack()
     {
-        var player = W.Level(Vector3.zero);
+        var player = LevelHelpers.Level(Vector3.zero);
         var boss = Stone(new Vector3(8, 0));
         var animator = boss.GetComponentInChildren<Animator>();
         var ui = PlatformerUI.Instance;
@@ -123,10 +123,10 @@ public class BossTests : EngineTest
         Assert.True(animator.GetBool("ConveyerSpeedUp"));
         EngineHost.Run(4.1f);
         Assert.True(animator.GetBool("Attack2Def"));
-        Assert.True(W.Drones().Length >= 3);
+        Assert.True(LevelHelpers.Drones().Length >= 3);
         Assert.Equal(18, Camera.main.orthographicSize, 1);
 
-        W.Walk(player, 5);
+        LevelHelpers.Walk(player, 5);
         Assert.True(animator.GetBool("ThrovPlayerBack"));
         Assert.False(animator.GetBool("ConveyerSpeedUp"));
         EngineHost.Run(0.5f);
@@ -144,7 +144,7 @@ public class BossTests : EngineTest
     [Fact]
     public void StoneBossDeathShowsTheFinalComic()
     {
-        W.Level(Vector3.zero);
+        LevelHelpers.Level(Vector3.zero);
         var boss = Stone(new Vector3(15, 0));
         EngineHost.Frame();
         boss.ActivateFightState();
@@ -162,12 +162,12 @@ public class BossTests : EngineTest
     [Fact]
     public void BarrelExplodesOnceAndComesBackFromThePool()
     {
-        W.Level(Vector3.zero);
+        LevelHelpers.Level(Vector3.zero);
         var boss = Stone(new Vector3(-20, 0));
         var prefab = EngineHost.CreatePrefab("Barrel");
         prefab.AddComponent<BoxCollider2D>();
-        SceneBuilder.Add<StonePlanetBarel>(prefab, "stoneBossLogic", boss, "explosion", W.Kid<ParticleSystem>(prefab, "Boom"),
-            "mainRenderer", W.Kid<SpriteRenderer>(prefab, "Sprite"), "explosionSounds", SceneBuilder.Clips("boom"));
+        SceneBuilder.Add<StonePlanetBarel>(prefab, "stoneBossLogic", boss, "explosion", LevelHelpers.Kid<ParticleSystem>(prefab, "Boom"),
+            "mainRenderer", LevelHelpers.Kid<SpriteRenderer>(prefab, "Sprite"), "explosionSounds", SceneBuilder.Clips("boom"));
         SceneBuilder.Activate(SceneBuilder.Add<PoolManager>(SceneBuilder.Make("Pool", null, new Vector3(5, 0)),
             "elementPrefab", prefab, "maxCount", 1, "isSpawned", true));
         EngineHost.Frame();
@@ -181,7 +181,7 @@ public class BossTests : EngineTest
         EngineHost.Run(2);
         Assert.True(barrel.gameObject.activeSelf && barrel.mainRenderer.enabled);
 
-        W.Shoot(barrel.gameObject);
+        LevelHelpers.Shoot(barrel.gameObject);
         Assert.Equal(0.97f, boss.statsSystem.CurrentHealthPercent(), 3);
         EngineHost.Run(5);
         Assert.Same(barrel, Object.FindObjectsOfType<StonePlanetBarel>().Single());
@@ -194,20 +194,20 @@ public class BossTests : EngineTest
     [Fact]
     public void OctopusHeadFallsAfterFiveHitsOnScreen()
     {
-        W.Level(Vector3.zero);
+        LevelHelpers.Level(Vector3.zero);
         var go = SceneBuilder.Make("Head", null, new Vector3(60, 0));
         var body = go.AddComponent<Rigidbody2D>();
         body.isKinematic = true;
         var head = SceneBuilder.Activate(SceneBuilder.Add<SpruteHeadPlatform>(go,
-            "spruteEyeRight", W.Kid<SpriteRenderer>(go, "EyeR"), "spruteEyeLeft", W.Kid<SpriteRenderer>(go, "EyeL")));
+            "spruteEyeRight", LevelHelpers.Kid<SpriteRenderer>(go, "EyeR"), "spruteEyeLeft", LevelHelpers.Kid<SpriteRenderer>(go, "EyeL")));
         EngineHost.Frame();
         for (int i = 0; i < 5; i++)
-            W.Shoot(go);
+            LevelHelpers.Shoot(go);
         body.position = new Vector2(4, 0);
         for (int i = 0; i < 4; i++)
-            W.Shoot(go);
+            LevelHelpers.Shoot(go);
         Assert.False(head.IsDied || !body.isKinematic);
-        W.Shoot(go);
+        LevelHelpers.Shoot(go);
         Assert.True(head.IsDied && !body.isKinematic);
         EngineHost.Run(20.1f, 0.1f);
         Assert.True(head == null);
@@ -216,47 +216,47 @@ public class BossTests : EngineTest
     [Fact]
     public void BossTurretBreaksAndLetsThePlayerOut()
     {
-        var player = W.Level(new Vector3(-10, 0));
+        var player = LevelHelpers.Level(new Vector3(-10, 0));
         var octopus = SceneBuilder.Activate(SceneBuilder.Add<BossSpruteLogic>(SceneBuilder.Make("Octopus", null, new Vector3(30, 0))));
         var go = SceneBuilder.Make("Turret");
         SceneBuilder.Add<BoxCollider2D>(go).isTrigger = true;
-        var crack = W.Kid<SpriteRenderer>(go, "Crack");
+        var crack = LevelHelpers.Kid<SpriteRenderer>(go, "Crack");
         var turret = SceneBuilder.Add<TurretControllerWaterBoss>(go, "spruteBoss", octopus, "destroyEffectRenderers", new[] { crack },
-            "dronesManager", W.Kid<EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", W.DronePrefab(), "spawnInterval", 0.02f),
+            "dronesManager", LevelHelpers.Kid<EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", LevelHelpers.DronePrefab(), "spawnInterval", 0.02f),
             "explosionSound", SceneBuilder.Clip("boom"));
-        W.Kids<ParticleSystem>(turret, "destroyParticle", "destroyExplosion", "smokeOnTurretEffect");
-        W.Kids<BulletsParticleControll>(turret, "bullets");
-        W.Kids<Transform>(turret, "gun", "seatPoint");
+        LevelHelpers.Kids<ParticleSystem>(turret, "destroyParticle", "destroyExplosion", "smokeOnTurretEffect");
+        LevelHelpers.Kids<BulletsParticleControll>(turret, "bullets");
+        LevelHelpers.Kids<Transform>(turret, "gun", "seatPoint");
         SceneBuilder.Activate(turret);
         var ui = PlatformerUI.Instance;
         var cancel = ui.GetComponentInChildren<Button>(true);
         EngineHost.Frame();
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, 0);
         Assert.True(ui.IsControllHidden && cancel.gameObject.activeSelf);
         turret.ActivateDrones();
         EngineHost.Run(3);
-        Assert.NotEmpty(W.Drones());
+        Assert.NotEmpty(LevelHelpers.Drones());
         turret.statsSystem.TakeDamage(70);
         Assert.Equal(0.7f, crack.color.a, 3);
-        Assert.True(W.Named(turret, "smokeOnTurretEffect").GetComponent<ParticleSystem>().isPlaying);
+        Assert.True(LevelHelpers.Named(turret, "smokeOnTurretEffect").GetComponent<ParticleSystem>().isPlaying);
         cancel.OnPointerClick(null);
         EngineHost.Frame();
-        Assert.False(ui.IsControllHidden || cancel.gameObject.activeSelf || W.Drones().Any());
+        Assert.False(ui.IsControllHidden || cancel.gameObject.activeSelf || LevelHelpers.Drones().Any());
 
-        W.Walk(player, -10);
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, -10);
+        LevelHelpers.Walk(player, 0);
         Assert.True(ui.IsControllHidden);
         octopus.statsSystem.KillSelf();
         Assert.False(ui.IsControllHidden);
 
-        W.Walk(player, -10);
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, -10);
+        LevelHelpers.Walk(player, 0);
         turret.ActivateDrones();
         EngineHost.Run(3);
         turret.statsSystem.KillSelf();
-        Assert.True(W.Named(turret, "destroyExplosion").GetComponent<ParticleSystem>().isPlaying);
+        Assert.True(LevelHelpers.Named(turret, "destroyExplosion").GetComponent<ParticleSystem>().isPlaying);
         EngineHost.Frame();
-        Assert.False(W.Drones().Any());
+        Assert.False(LevelHelpers.Drones().Any());
         Assert.True(ui.IsControllHidden);
         EngineHost.Run(1.1f);
         Assert.False(ui.IsControllHidden || cancel.gameObject.activeSelf);

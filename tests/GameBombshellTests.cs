@@ -17,7 +17,6 @@ public class GameBombshellTests : EngineTest
         public bool visible = true;
         public bool IsDied => GetComponent<StatsSystem>().IsDied;
         public bool IsPossibilityDamage(IUniqueAttack weaponName = null) => visible;
-        public Vector3 GetPositionForAttack() => transform.position;
     }
 
     LootBombshelAutoTarget loot;

@@ -20,7 +20,7 @@ public class GameServicesTests : EngineTest
     [Fact]
     public void WorldTimeAnswersOnceDownloadedAndQuitSchedulesTheChestReminder()
     {
-        T1Kit.Culture("en-US", () =>
+        UiTestHelpers.Culture("en-US", () =>
         {
             // A time server on this machine, 2 hours ahead of the local clock.
             var server = new TcpListener(IPAddress.Loopback, 0);
@@ -66,7 +66,6 @@ public class GameServicesTests : EngineTest
         var now = DateTime.MinValue;
         worldTime.GetCurrentTime(time => now = time);
         Assert.InRange(now, DateTime.Now.AddSeconds(-2), DateTime.Now);
-        EngineHost.Quit();
         worldTime.ChestPushOpenTime = DateTime.Now.AddSeconds(-5);
         EngineHost.Quit();
         Assert.Empty(ObtavelPushService.Instance.Notifications);

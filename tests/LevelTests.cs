@@ -12,10 +12,10 @@ public class LevelTests : EngineTest
 {
     static MiniCraneControlle Crane(WaterPlanetMoovableRoom room, SwipeDirection direction)
     {
-        var go = W.Go(room.gameObject, "Crane");
+        var go = LevelHelpers.Go(room.gameObject, "Crane");
         go.SetActive(false);
         var crane = SceneBuilder.Add<MiniCraneControlle>(go, "direction", direction);
-        W.Kid<Platformer.VisibleCallback>(go, "Sprite").gameObject.AddComponent<SpriteRenderer>();
+        LevelHelpers.Kid<Platformer.VisibleCallback>(go, "Sprite").gameObject.AddComponent<SpriteRenderer>();
         go.SetActive(true);
         return crane;
     }
@@ -28,7 +28,7 @@ public class LevelTests : EngineTest
         SceneBuilder.Add<BoxCollider2D>(go).isTrigger = true;
         var robot = go.AddComponent<RobotQuestWeapon>();
         robot.robotAnimation = go.AddComponent<Animation>();
-        robot.weaponRendere = W.Kid<SpriteRenderer>(go, "Gun");
+        robot.weaponRendere = LevelHelpers.Kid<SpriteRenderer>(go, "Gun");
         robot.robotAudioSources = go.AddComponent<AudioSource>();
         return SceneBuilder.Activate(robot);
     }
@@ -67,11 +67,11 @@ public class LevelTests : EngineTest
     [Fact]
     public void RobotGivesTheLaserGunOnce()
     {
-        var player = W.Level(new Vector3(-10, 0));
+        var player = LevelHelpers.Level(new Vector3(-10, 0));
         var robot = Robot(Vector3.zero);
         EngineHost.Frame();
         Assert.False(SaveManager.IsUnlockWeapon(AttackType.LaserGun));
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, 0);
         var saved = new GameObject("Saved").AddComponent<WeaponsDataHandler>().LoadWeapons();
         Assert.True(saved.IsUnlock(AttackType.LaserGun) && saved.GetCurrWeaponID() == AttackType.LaserGun);
         Assert.True(robot.robotAnimation.IsPlaying("QuestRobotKillSprut") && !robot.weaponRendere.enabled);
@@ -85,7 +85,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void ShipConsoleOpensTheDoorAndMovesTheRoom()
     {
-        var player = W.Level(new Vector3(-10, 0));
+        var player = LevelHelpers.Level(new Vector3(-10, 0));
         var room = SceneBuilder.WaterRoom(new Vector3(30, 0)).room;
         var lift = SceneBuilder.WaterRoom(new Vector3(60, 0));
         lift.room.isActive = false;
@@ -99,11 +99,11 @@ public class LevelTests : EngineTest
         SceneBuilder.Activate(console);
         var camera = Camera.main.GetComponent<CameraPlatformer>();
         EngineHost.Frame();
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, 0);
         Assert.True(PlatformerUI.Instance.IsControllHidden);
         Assert.Same(lift.secondDoor.transform, camera.Target);
         EngineHost.Run(9);
-        Assert.True(W.IsOpen(lift.secondDoor) && lift.room.isActive);
+        Assert.True(LevelHelpers.IsOpen(lift.secondDoor) && lift.room.isActive);
         Assert.Equal(50, room.transform.position.x, 0);
         Assert.Same(player.transform, camera.Target);
         Assert.False(PlatformerUI.Instance.IsControllHidden);
@@ -112,58 +112,58 @@ public class LevelTests : EngineTest
     [Fact]
     public void TurretFightOpensTheDoorOrRemovesTheRest()
     {
-        var player = W.Level(new Vector3(-10, 0));
+        var player = LevelHelpers.Level(new Vector3(-10, 0));
         var door = SceneBuilder.WaterRoom(new Vector3(40, 0)).secondDoor;
         var go = SceneBuilder.Make("Turret");
         SceneBuilder.Add<BoxCollider2D>(go).isTrigger = true;
         var turret = SceneBuilder.Add<TurretControllWater>(go, "finalDoor", door,
-            "flyDronesPoolManager", W.Kid<Platformer.Enemy.EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", W.DronePrefab(), "spawnInterval", 0.02f));
-        W.Kids<Transform>(turret, "gun", "seatPoint");
-        W.Kids<BulletsParticleControll>(turret, "bullets");
+            "flyDronesPoolManager", LevelHelpers.Kid<Platformer.Enemy.EnemyFlyDronesPoolManager>(go, "Drones", "dronePrefab", LevelHelpers.DronePrefab(), "spawnInterval", 0.02f));
+        LevelHelpers.Kids<Transform>(turret, "gun", "seatPoint");
+        LevelHelpers.Kids<BulletsParticleControll>(turret, "bullets");
         SceneBuilder.Activate(turret);
         EngineHost.Frame();
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, 0);
         Assert.True(PlatformerUI.Instance.IsControllHidden);
         EngineHost.Run(1.5f);
-        var drones = W.Drones();
+        var drones = LevelHelpers.Drones();
         Assert.Equal(50, drones.Length);
         foreach (var drone in drones)
             drone.KillSelf();
         EngineHost.Run(1.5f);
-        Assert.True(W.IsOpen(door));
+        Assert.True(LevelHelpers.IsOpen(door));
         Assert.False(PlatformerUI.Instance.IsControllHidden);
 
         door.CloseCoupleDoor(SwipeDirection.Down);
-        W.Walk(player, -10);
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, -10);
+        LevelHelpers.Walk(player, 0);
         turret.ActivateBullets();
         EngineHost.Run(7.5f);
-        Assert.Equal(50, W.Drones().Length);
-        Assert.False(W.IsOpen(door));
+        Assert.Equal(50, LevelHelpers.Drones().Length);
+        Assert.False(LevelHelpers.IsOpen(door));
         EngineHost.Run(1.5f);
-        Assert.Empty(W.Drones());
-        Assert.True(W.IsOpen(door));
+        Assert.Empty(LevelHelpers.Drones());
+        Assert.True(LevelHelpers.IsOpen(door));
         Assert.False(PlatformerUI.Instance.IsControllHidden);
-        Assert.False(W.Named(turret, "bullets").GetComponent<ParticleSystem>().isPlaying);
+        Assert.False(LevelHelpers.Named(turret, "bullets").GetComponent<ParticleSystem>().isPlaying);
     }
 
     [Fact]
     public void PushPlatformHurtsAndPushesOnceASecond()
     {
-        var player = W.Level(new Vector3(5, 0));
+        var player = LevelHelpers.Level(new Vector3(5, 0));
         var platform = SceneBuilder.PushPlatform(Vector3.zero);
         var body = player.GetComponent<Rigidbody2D>();
         EngineHost.Frame();
-        W.Walk(player, 1.5f);
+        LevelHelpers.Walk(player, 1.5f);
         Assert.Equal(0.9f, player.statsPlayer.CurrentHealthPercent(), 3);
         Assert.Equal(new Vector2(12, 6), body.velocity);
-        Assert.True(player.PlayerHasNoControl() && W.Named(platform, "Bolt").activeSelf);
-        W.Walk(player, -10);
-        W.Walk(player, -1.5f);
+        Assert.True(player.PlayerHasNoControl() && LevelHelpers.Named(platform, "Bolt").activeSelf);
+        LevelHelpers.Walk(player, -10);
+        LevelHelpers.Walk(player, -1.5f);
         Assert.Equal(0.9f, player.statsPlayer.CurrentHealthPercent(), 3);
         EngineHost.Run(1);
-        W.Walk(player, -10);
-        W.Walk(player, -1.5f);
+        LevelHelpers.Walk(player, -10);
+        LevelHelpers.Walk(player, -1.5f);
         Assert.Equal(0.8f, player.statsPlayer.CurrentHealthPercent(), 3);
         Assert.Equal(new Vector2(-12, 6), body.velocity);
     }
@@ -171,36 +171,36 @@ public class LevelTests : EngineTest
     [Fact]
     public void GeneratorStartsTheLiftAndLowersTheFlasks()
     {
-        var player = W.Level(Vector3.zero);
+        var player = LevelHelpers.Level(Vector3.zero);
         var lift = SceneBuilder.WaterRoom(new Vector3(30, 0));
         lift.room.isActive = false;
         var go = SceneBuilder.Make("Generator");
-        var spawner = W.Go(go, "Spawner");
+        var spawner = LevelHelpers.Go(go, "Spawner");
         spawner.SetActive(false);
         var generator = SceneBuilder.Add<WaterPlanetGenerator>(go, "elevatorPlatform", lift.room, "spawners", new[] { spawner });
-        W.Kids<ParticleSystem>(generator, "activeParticle", "cable1Particle", "cable2Particle");
-        W.Kids<Transform>(generator, "cameraPosition", "colbe1Transform", "colbe2Transform");
-        W.Kids<Animator>(generator, "animator");
+        LevelHelpers.Kids<ParticleSystem>(generator, "activeParticle", "cable1Particle", "cable2Particle");
+        LevelHelpers.Kids<Transform>(generator, "cameraPosition", "colbe1Transform", "colbe2Transform");
+        LevelHelpers.Kids<Animator>(generator, "animator");
         SceneBuilder.Activate(generator);
         var camera = Camera.main.GetComponent<CameraPlatformer>();
         EngineHost.Frame();
         generator.PlayerActivateGenerator();
         Assert.Equal("cameraPosition", camera.Target.name);
         Assert.True(PlatformerUI.Instance.IsControllHidden && spawner.activeSelf);
-        Assert.True(W.Named(generator, "animator").GetComponent<Animator>().GetBool("Activate"));
+        Assert.True(LevelHelpers.Named(generator, "animator").GetComponent<Animator>().GetBool("Activate"));
         EngineHost.Run(12);
         Assert.Equal(30 - 23.48f, lift.room.transform.position.x, 2);
-        Assert.True(lift.room.isActive && W.IsOpen(lift.firstDoor));
+        Assert.True(lift.room.isActive && LevelHelpers.IsOpen(lift.firstDoor));
         Assert.Same(player.transform, camera.Target);
         Assert.False(PlatformerUI.Instance.IsControllHidden);
-        Assert.InRange(W.Named(generator, "colbe1Transform").transform.localPosition.y, -3.6f, -3.56f);
-        Assert.InRange(W.Named(generator, "colbe2Transform").transform.localPosition.y, -3.6f, -3.56f);
+        Assert.InRange(LevelHelpers.Named(generator, "colbe1Transform").transform.localPosition.y, -3.6f, -3.56f);
+        Assert.InRange(LevelHelpers.Named(generator, "colbe2Transform").transform.localPosition.y, -3.6f, -3.56f);
     }
 
     [Fact]
     public void RoomMovesAfterTheRightSwipeOnly()
     {
-        W.Level(new Vector3(0, -30));
+        LevelHelpers.Level(new Vector3(0, -30));
         var a = SceneBuilder.WaterRoom(Vector3.zero);
         var b = SceneBuilder.WaterRoom(new Vector3(0, 40));
         SceneBuilder.Set(a.secondDoor, "coupleDoorSecond", b.secondDoor);
@@ -208,7 +208,7 @@ public class LevelTests : EngineTest
         var ui = PlatformerUI.Instance;
         var arrow = ui.transform.GetChild(2);
         EngineHost.Run(1.5f);
-        Assert.True(W.IsOpen(a.firstDoor));
+        Assert.True(LevelHelpers.IsOpen(a.firstDoor));
         a.room.PlayerOnLeverOnceActivate();
         Assert.True(arrow.gameObject.activeSelf && ui.IsControllHidden);
         Assert.Equal(180, arrow.localEulerAngles.z, 1);
@@ -217,12 +217,12 @@ public class LevelTests : EngineTest
 
         a.room.PlayerOnLever();
         Swipe(-200, 0);
-        Assert.False(W.IsOpen(a.firstDoor));
+        Assert.False(LevelHelpers.IsOpen(a.firstDoor));
         EngineHost.Run(4.2f);
         Assert.True(a.room.transform.position.x < 20 && a.secondDoor.GetComponentInChildren<SpriteRenderer>().sprite.name == "lamp on");
         EngineHost.Run(4);
         Assert.Equal(20, a.room.transform.position.x, 0);
-        Assert.True(W.IsOpen(a.secondDoor) && W.IsOpen(b.secondDoor));
+        Assert.True(LevelHelpers.IsOpen(a.secondDoor) && LevelHelpers.IsOpen(b.secondDoor));
         Assert.Equal(Color.green, a.rightArrow.GetComponent<SpriteRenderer>().color);
         Assert.Equal(Color.red, a.leftArrow.GetComponent<SpriteRenderer>().color);
     }

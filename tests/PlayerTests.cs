@@ -10,8 +10,8 @@ using Spine.Unity.Modules;
 using UnityEngine;
 using Xunit;
 
-// Small builders shared by T2's tests.
-static class W
+// Small builders and checks shared by the player, boss and level tests.
+static class LevelHelpers
 {
     public static GameObject Go(GameObject parent, string name, Vector3 at = default) => SceneBuilder.Make(name, parent.transform, at);
     public static T Kid<T>(GameObject parent, string name, params object[] fields) where T : Component => SceneBuilder.Add<T>(Go(parent, name), fields);
@@ -66,7 +66,7 @@ public class PlayerTests : EngineTest
     [Fact]
     public void RendererSetsAnimatorFacingRagdollAndFlash()
     {
-        var player = W.Level(Vector3.zero);
+        var player = LevelHelpers.Level(Vector3.zero);
         var r = player.GetComponentInChildren<PlayerRenderer>();
         var a = r.GetComponent<Animator>();
         EngineHost.Frame();
@@ -122,7 +122,7 @@ public class PlayerTests : EngineTest
     [Fact]
     public void SoundsKeepPriorityAndRunningComesBack()
     {
-        var player = W.Level(Vector3.zero);
+        var player = LevelHelpers.Level(Vector3.zero);
         var s = player.playerSounds;
         var source = player.GetComponent<AudioSource>();
         EngineHost.Frame();
@@ -143,9 +143,9 @@ public class PlayerTests : EngineTest
 
         for (int i = 0; i < 3; i++)
             s.EnemyDie();
-        Assert.False(W.Playing("easy"));
+        Assert.False(LevelHelpers.Playing("easy"));
         s.EnemyDie();
-        Assert.True(W.Playing("easy"));
+        Assert.True(LevelHelpers.Playing("easy"));
         EngineHost.Run(1.1f);
 
         GameSettings.EnableSounds(false);
@@ -153,21 +153,21 @@ public class PlayerTests : EngineTest
         s.PlayStartJump();
         for (int i = 0; i < 4; i++)
             s.EnemyDie();
-        Assert.False(source.isPlaying || W.Playing("easy"));
+        Assert.False(source.isPlaying || LevelHelpers.Playing("easy"));
         Assert.True(source.mute);
     }
 
     [Fact]
     public void StateCallbackReachesTheHandlerOrLeavesOnce()
     {
-        var player = W.Level(Vector3.zero);
+        var player = LevelHelpers.Level(Vector3.zero);
         EngineHost.Frame();
-        var melee = new AnimatorStateInfo("Kick", "MeleeAttack");
+        var melee = new AnimatorStateInfo("MeleeAttack");
         var callback = ScriptableObject.CreateInstance<AnimatorStateCallback>();
         callback.OnStateEnter(player.GetComponentInChildren<Animator>(), melee, 1);
-        Assert.True(W.Playing("melee"));
+        Assert.True(LevelHelpers.Playing("melee"));
         callback.OnStateExit(player.GetComponentInChildren<Animator>(), melee, 1);
-        Assert.False(W.Playing("melee"));
+        Assert.False(LevelHelpers.Playing("melee"));
 
         var errors = new List<string>();
         Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
@@ -183,24 +183,24 @@ public class PlayerTests : EngineTest
     [Fact]
     public void AngerZoneGrowsWhileThePlayerIsInside()
     {
-        var player = W.Level(new Vector3(10, 0));
+        var player = LevelHelpers.Level(new Vector3(10, 0));
         var go = SceneBuilder.Make("Zone");
         var box = go.AddComponent<BoxCollider2D>();
         box.isTrigger = true;
         box.size = new Vector2(4, 4);
-        var label = W.Kid<SpriteRenderer>(go, "Label");
+        var label = LevelHelpers.Kid<SpriteRenderer>(go, "Label");
         label.enabled = false;
         var zone = SceneBuilder.Activate(SceneBuilder.Add<AngerZoneController>(go, "attentionLabelSpriteRenderer", label));
         int enter = 0, exit = 0;
         zone.OnEnter += () => enter++;
         zone.OnExit += () => exit++;
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, 0);
         Assert.True(enter == 1 && exit == 0 && label.enabled);
         Assert.Equal(5.2f, box.size.x, 3);
-        W.Walk(player, 10);
+        LevelHelpers.Walk(player, 10);
         Assert.True(exit == 1 && !label.enabled && box.size.x == 4);
 
-        W.Walk(player, 0);
+        LevelHelpers.Walk(player, 0);
         zone.RefreshCollider();
         Assert.False(box.enabled || box.size.x != 4);
         EngineHost.Run(1.1f);

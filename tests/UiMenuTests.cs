@@ -14,14 +14,14 @@ public class UiMenuTests : EngineTest
     {
         SceneBuilder.Systems();
         var ui = SceneBuilder.UIController();
-        var mixer = T1Kit.Get<AudioMixer>(ui, "mainMixer");
-        var panels = new[] { "pausePanel", "fadeObject", "pauseButton" }.Select(f => T1Kit.Get<GameObject>(ui, f)).ToArray();
+        var mixer = UiTestHelpers.Get<AudioMixer>(ui, "mainMixer");
+        var panels = new[] { "pausePanel", "fadeObject", "pauseButton" }.Select(f => UiTestHelpers.Get<GameObject>(ui, f)).ToArray();
         void Check(bool paused)
         {
             Assert.Equal((paused ? 0 : 1, paused), (Time.timeScale, ui.isGamePaused));
             Assert.Equal(new[] { paused, paused, !paused }, panels.Select(p => p.activeSelf));
             Assert.Equal(paused, TableOfResults.Instance.IsTimerPaused);
-            Assert.Equal(paused ? -80 : 0, T1Kit.Db(mixer));
+            Assert.Equal(paused ? -80 : 0, UiTestHelpers.Db(mixer));
         }
         ui.PauseGame();
         Check(true);
@@ -36,7 +36,7 @@ public class UiMenuTests : EngineTest
         GameSettings.EnableSounds(false);
         ui.PauseGame();
         ui.ResumeGame();
-        Assert.Equal(-80, T1Kit.Db(mixer));
+        Assert.Equal(-80, UiTestHelpers.Db(mixer));
     }
 
     [Fact]
@@ -77,8 +77,8 @@ public class UiMenuTests : EngineTest
     static ResponseMessage Dialog(out string text, out bool hasCancel)
     {
         var dialog = Object.FindObjectsOfType<ResponseMessage>().Single();
-        text = T1Kit.Get<Text>(dialog, "messageText").text;
-        hasCancel = T1Kit.Get<GameObject>(dialog, "cancelButtonObj").activeSelf;
+        text = UiTestHelpers.Get<Text>(dialog, "messageText").text;
+        hasCancel = UiTestHelpers.Get<GameObject>(dialog, "cancelButtonObj").activeSelf;
         return dialog;
     }
 
@@ -86,7 +86,7 @@ public class UiMenuTests : EngineTest
     public void DialogShowsRussianTextRunsCallbacksAndCloses()
     {
         DialogPrefab();
-        T1Kit.Culture("ru-RU", () =>
+        UiTestHelpers.Culture("ru-RU", () =>
         {
             int accepted = 0, cancelled = 0;
             ResponseMessage.Show(50, () => accepted++, () => cancelled++);
@@ -108,7 +108,7 @@ public class UiMenuTests : EngineTest
     public void NotEnoughCrystalsHasNoCancelButton()
     {
         DialogPrefab();
-        T1Kit.Culture("en-US", () =>
+        UiTestHelpers.Culture("en-US", () =>
         {
             int accepted = 0;
             ResponseMessage.ShowNotEnoughCrystals(-30, () => accepted++);

@@ -11,7 +11,8 @@ using Xunit;
 using static SceneBuilder;
 using SliderType = Platformer.UI.UISettingsSlider.SettingSliderType;
 
-static class T1Kit
+// Reads a private field, runs code under a culture and reads the mixer's effect volume.
+static class UiTestHelpers
 {
     public static T Get<T>(object target, string field) =>
         (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
@@ -160,11 +161,11 @@ public class UiWidgetsTests : EngineTest
     [Fact]
     public void VolumeSliderShowsPercentSavesOnReleaseAndZeroMutes()
     {
-        T1Kit.Culture("", () =>
+        UiTestHelpers.Culture("", () =>
         {
             GameSettings.SetSoundsVol(0.75f);
             GameSettings.SetMusicVol(0.25f);
-            var mixer = T1Kit.Get<AudioMixer>(SceneBuilder.UIController(), "mainMixer");
+            var mixer = UiTestHelpers.Get<AudioMixer>(SceneBuilder.UIController(), "mainMixer");
             SettingSlider(SliderType.VoiceVolume, out var voice);
             Assert.Equal("25 %", voice.text);
             var effect = SettingSlider(SliderType.EffectVolume, out var label);
@@ -175,11 +176,11 @@ public class UiWidgetsTests : EngineTest
             Assert.Equal(0.75f, GameSettings.GetSoundsVol());
             effect.OnPointerUp(null);
             Assert.Equal((0.5f, 0.5f), (GameSettings.GetSoundsVol(), GameSettings.GetMusicVol()));
-            Assert.Equal(0, T1Kit.Db(mixer));
+            Assert.Equal(0, UiTestHelpers.Db(mixer));
             slider.value = 0;
             effect.OnPointerUp(null);
             Assert.False(GameSettings.IsSoundsEnabled());
-            Assert.Equal(-80, T1Kit.Db(mixer));
+            Assert.Equal(-80, UiTestHelpers.Db(mixer));
             GameSettings.SetSoundsVol(0.9f);
             effect.gameObject.SetActive(false);
             effect.gameObject.SetActive(true);
@@ -190,7 +191,7 @@ public class UiWidgetsTests : EngineTest
     [Fact]
     public void QualityAndSwitchSlidersLabelInBothLanguagesAndSaveOnRelease()
     {
-        T1Kit.Culture("en-US", () =>
+        UiTestHelpers.Culture("en-US", () =>
         {
             var quality = SettingSlider(SliderType.GraphicQuality, out var label, 2);
             Assert.Equal("High", label.text);
@@ -210,7 +211,7 @@ public class UiWidgetsTests : EngineTest
             damage.OnPointerUp(null);
             Assert.False(GameSettings.IsDmgEnabled());
         });
-        T1Kit.Culture("ru-RU", () =>
+        UiTestHelpers.Culture("ru-RU", () =>
         {
             var quality = SettingSlider(SliderType.GraphicQuality, out var label, 2);
             Assert.Equal("Низ.", label.text);

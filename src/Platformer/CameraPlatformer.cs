@@ -9,8 +9,10 @@ namespace Platformer
     [RequireComponent(typeof(Camera))]
     public class CameraPlatformer : MonoBehaviour
     {
-        [SerializeField] private float followSpeed = 5;
-        [SerializeField] private float defaultLookedRange = 3;
+        [SerializeField]
+        private float followSpeed = 5;
+        [SerializeField]
+        private float defaultLookedRange = 3;
 
         private Camera mainCamera;
         private Transform target;

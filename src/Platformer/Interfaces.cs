@@ -12,7 +12,6 @@ namespace Platformer
     public interface ITargetForBomb : IIsDied
     {
         bool IsPossibilityDamage(IUniqueAttack weaponName = null);
-        Vector3 GetPositionForAttack();
     }
 
     /// <summary>
@@ -26,8 +25,6 @@ namespace Platformer
 
     public interface IMovableHandler
     {
-        float GetSpeed();
-        float GetSpeedIncrease();
     }
 
     public interface IRendererHandler

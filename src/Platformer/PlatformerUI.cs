@@ -17,11 +17,16 @@ namespace Platformer
         public BossUIBar bossUIBar;
         public AttackJoystick attackJoystick;
 
-        [SerializeField] private GameObject hudRoot;
-        [SerializeField] private CanvasGroup controlsGroup;
-        [SerializeField] private SwipeController swipeController;
-        [SerializeField] private GameObject swipeArrow;
-        [SerializeField] private Button cancelButton;
+        [SerializeField]
+        private GameObject hudRoot;
+        [SerializeField]
+        private CanvasGroup controlsGroup;
+        [SerializeField]
+        private SwipeController swipeController;
+        [SerializeField]
+        private GameObject swipeArrow;
+        [SerializeField]
+        private Button cancelButton;
 
         private float controlsAlphaTarget = 1;
         private float controlsFadeSpeed;
@@ -72,7 +77,6 @@ namespace Platformer
             controlsAlphaTarget = isHide ? 0 : 1;
             controlsFadeSpeed = duration > 0 ? 1 / duration : 0;
             controlsGroup.interactable = !isHide;
-            controlsGroup.blocksRaycasts = !isHide;
             if (duration <= 0)
                 controlsGroup.alpha = controlsAlphaTarget;
         }

@@ -18,7 +18,8 @@ namespace Platformer
             public bool isLatestDamageTaken;
         }
 
-        [SerializeField] private float maxHealth = 100;
+        [SerializeField]
+        private float maxHealth = 100;
 
         private float health;
         private bool isDied;
@@ -33,7 +34,6 @@ namespace Platformer
         public float MaxHealth => maxHealth;
         public bool IsDied => isDied;
         public bool IsInvulnerable { get; set; }
-        public bool IsCanTakeMeleeDamage => true;
 
         private void Awake()
         {
@@ -64,8 +64,6 @@ namespace Platformer
             if (!isDied)
                 LoseHealth(health);
         }
-
-        public int GetUniqueID() => gameObject.GetInstanceID();
 
         public void StartFightWitchBoss()
         {

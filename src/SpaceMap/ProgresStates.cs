@@ -3,5 +3,5 @@ namespace SpaceMap
     /// <summary>
     /// The planets whose boss can be beaten.
     /// </summary>
-    public enum ProgresStates { LavaPlanet, StonePlanet, WaterPlanet }
+    public enum ProgresStates { LavaPlanet, StonePlanet }
 }

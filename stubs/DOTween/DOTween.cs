@@ -11,7 +11,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Yoyo = 1 }
 
     public abstract class Tween
     {
@@ -189,8 +189,7 @@ namespace DG.Tweening.Plugins.Options
         public int loops;
         public LoopType loopType;
 
-        // Where the value stands after that much time: 0 at the start value, 1 at the end value
-        // (past 1 for Incremental loops).
+        // Where the value stands after that much time: 0 at the start value, 1 at the end value.
         internal float Position(float elapsed, float duration, out bool done)
         {
             int count = loops == 0 ? 1 : loops;
@@ -202,8 +201,7 @@ namespace DG.Tweening.Plugins.Options
             {
                 t = 1 - t;
             }
-            float eased = t * (2 - t);
-            return loopType == LoopType.Incremental ? loop + eased : eased;
+            return t * (2 - t);
         }
     }
 }

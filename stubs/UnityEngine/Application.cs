@@ -6,31 +6,19 @@ using System.IO;
 namespace UnityEngine;
 
 public enum LogType { Error, Assert, Warning, Log, Exception }
-public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-// Unity's values; languages the stand-in doesn't know give Unknown.
-public enum SystemLanguage
-{
-    Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Polish = 27,
-    Portuguese = 28, Russian = 30, Spanish = 34, Turkish = 37, Ukrainian = 38, Unknown = 42
-}
+public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
+// Unity's values; the scripts tell only Russian apart, so other languages give Unknown.
+public enum SystemLanguage { Russian = 30, Unknown = 42 }
 
 public static class Application
 {
     public delegate void LogCallback(string condition, string stackTrace, LogType type);
-    static readonly string[] codes = "zh en fr de it ja ko pl pt ru es tr uk".Split(' ');
 
     public static event LogCallback logMessageReceived;
     public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "UnityStandIn");
     public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-    public static SystemLanguage systemLanguage
-    {
-        get
-        {
-            int i = Array.IndexOf(codes, CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
-            return i < 0 ? SystemLanguage.Unknown : Enum.GetValues<SystemLanguage>()[i];
-        }
-    }
-    public static void Quit() => EngineHost.Quit();
+    public static SystemLanguage systemLanguage =>
+        CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.Unknown;
     internal static void Raise(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 }
 

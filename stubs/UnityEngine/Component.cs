@@ -14,11 +14,9 @@ public class Component : Object
     public GameObject gameObject => go;
     public Transform transform => go.transform;
     public override string name { get => go.name; set => go.name = value; }
-    public string tag { get => go.tag; set => go.tag = value; }
+    public string tag => go.tag;
     public bool CompareTag(string tag) => go.tag == tag;
-    public Component GetComponent(Type type) => go.GetComponent(type);
     public T GetComponent<T>() => go.GetComponent<T>();
-    public T[] GetComponents<T>() => go.GetComponents<T>();
     public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
     public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
@@ -94,8 +92,6 @@ public class MonoBehaviour : Behaviour
     }
     // By name: only the coroutines started by that name, as Unity.
     public void StopCoroutine(string methodName) => Coroutine.Stop(this, c => c.methodName == methodName);
-    public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(this, c => c.routine == routine);
-    public void StopCoroutine(Coroutine routine) => Coroutine.Stop(this, c => c == routine);
     public void StopAllCoroutines() => Coroutine.Stop(this, c => true);
 
     // Invokes run on scaled time, also while disabled or inactive, until destroyed.
@@ -104,9 +100,7 @@ public class MonoBehaviour : Behaviour
         Invoker.list.Add(new Invoker { owner = this, name = methodName, time = Time.time + time, repeat = repeatRate });
     public void CancelInvoke() => CancelInvoke(null);
     public void CancelInvoke(string methodName) => Invoker.list.RemoveAll(e => e.Is(this, methodName));
-    public bool IsInvoking() => IsInvoking(null);
     public bool IsInvoking(string methodName) => Invoker.list.Exists(e => e.Is(this, methodName));
-    public static void print(object message) => Debug.Log(message);
 }
 
 public class ScriptableObject : Object

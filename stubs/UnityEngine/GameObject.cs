@@ -15,17 +15,14 @@ public sealed class GameObject : Object
     public int layer { get; set; }
     public Transform transform { get; }
 
-    public GameObject() : this("New Game Object") { }
-    public GameObject(string name, params Type[] components)
+    public GameObject(string name)
     {
         this.name = name;
         transform = new RectTransform { go = this };
-        this.components.Add(transform);
+        components.Add(transform);
         all.Add(this);
-        foreach (var t in components) AddComponent(t);
     }
 
-    public GameObject gameObject => this;
     public bool activeSelf => self;
     // Prefabs (assets) are never active in the hierarchy, so they get no messages.
     public bool activeInHierarchy => self && !destroyed && (transform.parent is null ? !asset : transform.parent.gameObject.activeInHierarchy);

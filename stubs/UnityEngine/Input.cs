@@ -9,9 +9,8 @@ public static class Input
     static bool held, wasHeld, mouseDown, mouseUp;
 
     public static Vector3 mousePosition { get; private set; }
-    public static bool GetKeyDown(KeyCode key) => key == KeyCode.Mouse0 ? mouseDown : down.Contains(key);
+    public static bool GetKeyDown(KeyCode key) => down.Contains(key);
     public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-    public static bool GetMouseButton(int button) => button == 0 && held;
     public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 
     internal static void Press(KeyCode key) => next.Add(key);
@@ -41,8 +40,5 @@ public static class Input
 
 public enum KeyCode
 {
-    None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-    Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-    A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-    UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2
+    Escape = 27
 }

@@ -32,7 +32,6 @@ public class Object
     {
         if (!(obj is null)) EngineHost.destroyQueue.Add((obj, Time.time + Math.Max(0f, t)));
     }
-    public static void DestroyImmediate(Object obj) => obj?.DestroyNow();
     internal virtual void DestroyNow() => destroyed = true;
 
     public static void DontDestroyOnLoad(Object target)
@@ -49,15 +48,7 @@ public class Object
 
     static Object Clone(Object original, Transform parent)
     {
-        var src = original as GameObject ?? (original as Component)?.gameObject;
-        if (src is null)
-        {
-            // Assets (materials, sprites...): a shallow copy.
-            var copy = (Object)original.MemberwiseClone();
-            copy.id = ++lastId;
-            copy.name += "(Clone)";
-            return copy;
-        }
+        var src = original as GameObject ?? ((Component)original).gameObject;
         var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
         var root = CloneTree(src, map, true);
         foreach (var pair in map.ToArray()) if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);

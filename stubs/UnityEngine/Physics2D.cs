@@ -12,27 +12,9 @@ public struct LayerMask
 {
     [SerializeField] private int m_Mask;
 
-    static readonly string[] names = new string[32];
-    static LayerMask()
-    {
-        names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
-    }
-
-    public int value { get => m_Mask; set => m_Mask = value; }
+    public int value => m_Mask;
     public static implicit operator int(LayerMask mask) => mask.m_Mask;
     public static implicit operator LayerMask(int value) => new LayerMask { m_Mask = value };
-
-    // For the host: names a layer, as the project's tag manager would.
-    public static void SetLayerName(int layer, string name) { names[layer] = name; }
-    public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-    public static int NameToLayer(string name) => string.IsNullOrEmpty(name) ? -1 : Array.IndexOf(names, name);
-    public static int GetMask(params string[] layerNames)
-    {
-        int mask = 0;
-        foreach (var n in layerNames)
-            if (NameToLayer(n) >= 0) mask |= 1 << NameToLayer(n);
-        return mask;
-    }
 }
 
 // A collider's world shape: an axis-aligned box (centre, half size) or a circle.
@@ -69,14 +51,12 @@ public class BoxCollider2D : Collider2D
 public class CircleCollider2D : Collider2D
 {
     [SerializeField] private float m_Radius = 0.5f;
-    public float radius { get => m_Radius; set => m_Radius = value; }
     internal override Shape2D Shape() { Vector2 s = AbsScale; return Shape2D.Circle(Centre, m_Radius * Math.Max(s.x, s.y)); }
 }
 
 public class PolygonCollider2D : Collider2D
 {
     [SerializeField] private Vector2[] m_Points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-    public Vector2[] points { get => (Vector2[])m_Points.Clone(); set => m_Points = value ?? new Vector2[0]; }
 
     // The box around the points.
     internal override Shape2D Shape()
@@ -97,15 +77,12 @@ public class Rigidbody2D : Component
 {
     [SerializeField] private float m_Mass = 1;
     [SerializeField] private bool m_IsKinematic;
-    [SerializeField] private float m_GravityScale = 1;
     private Vector2? movePosition;
     private float? moveRotation;
 
     public Vector2 velocity { get; set; }
-    public float angularVelocity { get; set; }
-    public float mass { get => m_Mass; set => m_Mass = value; }
+    public float mass => m_Mass;
     public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-    public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
 
     public Vector2 position
     {
@@ -133,7 +110,6 @@ public class Rigidbody2D : Component
         if (movePosition.HasValue) position = movePosition.Value;
         else if (velocity != Vector2.zero) position += velocity * dt;
         if (moveRotation.HasValue) rotation = moveRotation.Value;
-        else if (angularVelocity != 0) rotation += angularVelocity * dt;
         movePosition = null;
         moveRotation = null;
     }
@@ -143,28 +119,22 @@ public struct RaycastHit2D
 {
     public Collider2D collider { get; internal set; }
     public Vector2 point { get; set; }
-    public Vector2 normal { get; set; }
-    public float distance { get; set; }
-    public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
     public Transform transform => collider != null ? collider.transform : null;
     public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 }
 
 public class Collision2D
 {
-    public Collision2D(Collider2D collider, Collider2D otherCollider)
+    public Collision2D(Collider2D collider)
     {
         this.collider = collider;
-        this.otherCollider = otherCollider;
         rigidbody = collider != null ? collider.attachedRigidbody : null;
     }
 
-    // collider/rigidbody/gameObject: the other object; otherCollider: the receiver's own.
+    // collider/rigidbody/gameObject: the other object.
     public Collider2D collider { get; }
-    public Collider2D otherCollider { get; }
     public Rigidbody2D rigidbody { get; }
     public GameObject gameObject => collider != null ? collider.gameObject : null;
-    public Transform transform => collider != null ? collider.transform : null;
 }
 
 public static class Physics2D
@@ -221,8 +191,8 @@ public static class Physics2D
     static void Send(Collider2D a, Collider2D b, bool trigger, bool enter)
     {
         string m = (trigger ? "OnTrigger" : "OnCollision") + (enter ? "Enter2D" : "Exit2D");
-        Tell(a, m, trigger ? b : new Collision2D(b, a));
-        Tell(b, m, trigger ? a : new Collision2D(a, b));
+        Tell(a, m, trigger ? b : new Collision2D(b));
+        Tell(b, m, trigger ? a : new Collision2D(a));
     }
 
     // To the collider's object and, when elsewhere, its body's object; only live, active ones.
@@ -278,20 +248,19 @@ public static class Physics2D
         float bestT = float.MaxValue;
         foreach (var c in Live(layerMask))
         {
-            if (Ray(c.Shape(), origin, d, out float t, out Vector2 n) && t <= distance && t < bestT)
+            if (Ray(c.Shape(), origin, d, out float t) && t <= distance && t < bestT)
             {
                 bestT = t;
-                best = new RaycastHit2D { collider = c, point = origin + d * t, normal = n, distance = t };
+                best = new RaycastHit2D { collider = c, point = origin + d * t };
             }
         }
         return best;
     }
 
     // Entry distance of a ray (unit direction) into a shape; 0 when it starts inside.
-    static bool Ray(Shape2D s, Vector2 o, Vector2 d, out float t, out Vector2 n)
+    static bool Ray(Shape2D s, Vector2 o, Vector2 d, out float t)
     {
         t = 0;
-        n = -d;
         if (s.circle)
         {
             Vector2 m = o - s.c;
@@ -300,7 +269,6 @@ public static class Physics2D
             float disc = b * b - c;
             if (b > 0 || disc < 0) return false;
             t = -b - (float)Math.Sqrt(disc);
-            n = (o + d * t - s.c).normalized;
             return true;
         }
         if (Math.Abs(o.x - s.c.x) <= s.h.x && Math.Abs(o.y - s.c.y) <= s.h.y) return true;
@@ -321,7 +289,6 @@ public static class Physics2D
         }
         if (axis < 0) return false;
         t = tMin;
-        n = axis == 0 ? new Vector2(-Math.Sign(d.x), 0) : new Vector2(0, -Math.Sign(d.y));
         return true;
     }
 }

@@ -22,8 +22,7 @@ public static class PlayerPrefs
         foreach (var e in XElement.Load(FilePath).Elements())
         {
             string k = (string)e.Attribute("k"), v = (string)e.Attribute("v");
-            d[k] = e.Name.LocalName == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                : e.Name.LocalName == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+            d[k] = e.Name.LocalName == "i" ? (object)int.Parse(v, CultureInfo.InvariantCulture) : float.Parse(v, CultureInfo.InvariantCulture);
         }
         return d;
     }
@@ -31,7 +30,7 @@ public static class PlayerPrefs
     public static void Save()
     {
         Directory.CreateDirectory(Application.persistentDataPath);
-        new XElement("prefs", P.Select(p => new XElement(p.Value is int ? "i" : p.Value is float ? "f" : "s",
+        new XElement("prefs", P.Select(p => new XElement(p.Value is int ? "i" : "f",
             new XAttribute("k", p.Key), new XAttribute("v", System.Convert.ToString(p.Value, CultureInfo.InvariantCulture))))).Save(FilePath);
     }
 
@@ -42,18 +41,6 @@ public static class PlayerPrefs
     }
     public static void SetInt(string key, int value) => Set(key, value);
     public static void SetFloat(string key, float value) => Set(key, value);
-    public static void SetString(string key, string value) => Set(key, value ?? "");
     public static int GetInt(string key, int defaultValue = 0) => P.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
     public static float GetFloat(string key, float defaultValue = 0f) => P.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-    public static string GetString(string key, string defaultValue = "") => P.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-    public static bool HasKey(string key) => P.ContainsKey(key);
-    public static void DeleteKey(string key)
-    {
-        if (P.Remove(key)) Save();
-    }
-    public static void DeleteAll()
-    {
-        P.Clear();
-        Save();
-    }
 }

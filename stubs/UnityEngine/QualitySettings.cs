@@ -6,7 +6,6 @@ namespace UnityEngine;
 public static class QualitySettings
 {
     static int level = 2;
-    public static string[] names => new[] { "Low", "Medium", "High" };
     public static int GetQualityLevel() => level;
     public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = Math.Clamp(index, 0, 2);
     internal static void Reset() => level = 2;

@@ -6,12 +6,10 @@ namespace UnityEngine;
 public class Camera : Behaviour
 {
     [SerializeField] private float m_OrthographicSize = 5;
-    [SerializeField] private bool m_Orthographic = true;
     [SerializeField] private float m_Aspect = 16f / 9f;
 
     public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-    public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-    public float aspect { get => m_Aspect; set => m_Aspect = value; }
+    public float aspect => m_Aspect;
 
     // The enabled camera on an active object tagged MainCamera.
     public static Camera main
@@ -34,16 +32,13 @@ public class Camera : Behaviour
 public class Renderer : Component
 {
     [SerializeField] private bool m_Enabled = true;
-    [SerializeField] private Material m_Material;
     [SerializeField] private string m_SortingLayerName = "Default";
-    [SerializeField] private int m_SortingOrder;
     private Material instance;
 
     static HashSet<Renderer> shown = new(ReferenceEqualityComparer.Instance);
 
     public bool enabled { get => m_Enabled; set => m_Enabled = value; }
     public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
-    public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
 
     // Enabled, on an active object, and its position inside the main camera's view.
     public bool isVisible
@@ -56,26 +51,8 @@ public class Renderer : Component
         }
     }
 
-    public Material sharedMaterial
-    {
-        get { return instance ?? m_Material; }
-        set { m_Material = value; instance = null; }
-    }
-
-    // This renderer's own copy, made on first access.
-    public Material material
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = m_Material != null ? new Material(m_Material) : new Material();
-                instance.name = (m_Material != null ? m_Material.name : "Default-Material") + " (Instance)";
-            }
-            return instance;
-        }
-        set { instance = value; }
-    }
+    // This renderer's own material, made on first access.
+    public Material material => instance ??= new Material();
 
     // Called by the host each frame: OnBecameVisible / OnBecameInvisible on a change.
     internal static void UpdateVisibility()
@@ -101,11 +78,9 @@ public class SpriteRenderer : Renderer
 {
     [SerializeField] private Sprite m_Sprite;
     [SerializeField] private Color m_Color = Color.white;
-    [SerializeField] private bool m_FlipX;
 
     public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
     public Color color { get => m_Color; set => m_Color = value; }
-    public bool flipX { get => m_FlipX; set => m_FlipX = value; }
 }
 
 public class MeshRenderer : Renderer
@@ -123,22 +98,7 @@ public class Material : Object
 {
     private readonly Dictionary<int, Color> colors = new();
 
-    public Shader shader { get; set; }
-
-    public Material() { }
-    public Material(Shader shader) { this.shader = shader; }
-    public Material(Material source)
-    {
-        name = source.name;
-        shader = source.shader;
-        colors = new Dictionary<int, Color>(source.colors);
-    }
-
-    public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
-    public void SetColor(string name, Color value) => colors[Shader.PropertyToID(name)] = value;
     public void SetColor(int nameID, Color value) => colors[nameID] = value;
-    public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
     public Color GetColor(int nameID) => colors.TryGetValue(nameID, out Color c) ? c : default;
 }
 
@@ -152,6 +112,4 @@ public class Shader : Object
         if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1;
         return id;
     }
-
-    public static Shader Find(string name) => new Shader { name = name };
 }

@@ -17,7 +17,6 @@ public static class Time
     public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
     public static float unscaledDeltaTime => unscaledDelta;
     public static float unscaledTime => (float)unscaledNow;
-    public static float realtimeSinceStartup => (float)unscaledNow;
     public static int frameCount { get; internal set; }
 
     internal static void Reset()

@@ -12,7 +12,6 @@ public class Transform : Component
     internal readonly List<Transform> children = new();
 
     public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-    public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
     public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
     public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
     public Vector3 position
@@ -28,9 +27,8 @@ public class Transform : Component
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => parentT is null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale);
 
-    public Transform parent { get => parentT; set => SetParent(value); }
+    public Transform parent => parentT;
     public Transform root => parentT is null ? this : parentT.root;
-    public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
 
     public Vector3 TransformPoint(Vector3 p)
@@ -43,7 +41,6 @@ public class Transform : Component
         if (!(parentT is null)) p = parentT.InverseTransformPoint(p);
         return Div(Inv(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
     }
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
     static Quaternion Inv(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
     static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z);
 

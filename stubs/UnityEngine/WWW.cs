@@ -10,16 +10,13 @@ public class WWW : CustomYieldInstruction, IDisposable
     static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
     volatile bool done;
 
-    public string url { get; }
     public string text { get; private set; } = "";
     public string error { get; private set; }
-    public bool isDone => done;
     public override bool keepWaiting => !done;
 
     // After EngineHost.MapUrl, only http(s) to localhost, 127.x or ::1 is sent; anything else fails at once.
     public WWW(string url)
     {
-        this.url = url;
         if (Uri.TryCreate(EngineHost.Mapped(url), UriKind.Absolute, out var uri) && uri.IsLoopback && (uri.Scheme == "http" || uri.Scheme == "https"))
             Task.Run(() => Get(uri));
         else

@@ -19,36 +19,32 @@ namespace Platformer.Enemy
         public event Action OnDieAllDrones;
 
         private readonly List<StatsSystem> drones = new List<StatsSystem>();
-        // One entry a drone still to spawn: its isAgression.
-        private readonly Queue<bool> queue = new Queue<bool>();
+        private int dronesToSpawn;
         private bool isRemoving;
         private bool isKillOnRemove;
 
         /// <summary>
         /// isAgression: true for a turret fight's wave that goes straight at the player, false for
-        /// a boss's escort; handed to the drone's IElementInPool, if it has one.
+        /// a boss's escort; the plain drone prefab flies the same either way.
         /// </summary>
         public void ActivateDrone(int count, bool isAgression)
         {
-            for (int i = 0; i < count; i++)
-            {
-                queue.Enqueue(isAgression);
-            }
-            if (queue.Count > 0 && !IsInvoking(nameof(SpawnNext)))
+            dronesToSpawn += count;
+            if (dronesToSpawn > 0 && !IsInvoking(nameof(SpawnNext)))
             {
                 InvokeRepeating(nameof(SpawnNext), 0f, spawnInterval);
             }
         }
 
-        public bool IsCanSpawnMore() => queue.Count > 0;
+        public bool IsCanSpawnMore() => dronesToSpawn > 0;
 
         /// <summary>
-        /// Clears the queue and, after the delay, takes every live drone away (killed through its
+        /// Cancels the spawning and, after the delay, takes every live drone away (killed through its
         /// StatsSystem first when isKill); then OnDieAllDrones fires once.
         /// </summary>
         public void DeactivateAllDrones(bool isKill, float delay)
         {
-            queue.Clear();
+            dronesToSpawn = 0;
             CancelInvoke(nameof(SpawnNext));
             isKillOnRemove = isKill;
             if (delay > 0f)
@@ -79,21 +75,16 @@ namespace Platformer.Enemy
 
         private void SpawnNext()
         {
-            if (queue.Count == 0)
+            if (dronesToSpawn == 0)
             {
                 CancelInvoke(nameof(SpawnNext));
                 return;
             }
-            bool isAgression = queue.Dequeue();
+            dronesToSpawn--;
             StatsSystem drone = Instantiate(dronePrefab).GetComponent<StatsSystem>();
             drone.transform.position = transform.position;
             drone.OnDied += Drone_OnDied;
             drones.Add(drone);
-            IElementInPool element = drone.GetComponent<IElementInPool>();
-            if (element != null)
-            {
-                element.Activate(transform.position, isAgression);
-            }
         }
 
         private void Drone_OnDied(StatsSystem drone)
@@ -101,7 +92,7 @@ namespace Platformer.Enemy
             drones.Remove(drone);
             Destroy(drone.gameObject);
             PlayerController.CurrentPlayer.playerSounds.EnemyDie();
-            if (!isRemoving && queue.Count == 0 && drones.Count == 0)
+            if (!isRemoving && dronesToSpawn == 0 && drones.Count == 0)
             {
                 OnDieAllDrones?.Invoke();
             }

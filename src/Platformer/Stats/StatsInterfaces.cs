@@ -14,9 +14,6 @@ namespace Platformer.Stats
         /// Returns the damage really taken.
         /// </summary>
         float TakeDamage(float damageAmount, IUniqueAttack attackEffectComponent = null);
-        float TakeDamagePercent(float damagePercentMaxHP);
-        int GetUniqueID();
-        bool IsCanTakeMeleeDamage { get; }
     }
 
     public interface IDiedHandler
@@ -40,6 +37,5 @@ namespace Platformer.Stats
     public interface IElementInPool : INowAliveHandler
     {
         void Activate(Vector3 spawnPosition, bool isAgression = false);
-        void Deactivate();
     }
 }

@@ -7,7 +7,8 @@ namespace Platformer.UI
     /// </summary>
     public class AttackJoystick : MonoBehaviour
     {
-        [SerializeField] private float defaultHalfAngle = 180;
+        [SerializeField]
+        private float defaultHalfAngle = 180;
 
         private float halfAngleAttack;
 

@@ -8,7 +8,8 @@ namespace Platformer.UI
     /// </summary>
     public class BossUIBar : MonoBehaviour
     {
-        [SerializeField] private Image fillImage;
+        [SerializeField]
+        private Image fillImage;
 
         private StatsSystem bossStats;
 

@@ -7,7 +7,8 @@ namespace Platformer.UI
     /// </summary>
     public class HealthBarPlatformer : PlayerHealthBar
     {
-        [SerializeField] private AudioSource breathingSound;
+        [SerializeField]
+        private AudioSource breathingSound;
 
         public void PlayPlayerBreathingSound()
         {

@@ -5,14 +5,5 @@ namespace Platformer.UI
     /// </summary>
     public interface ILootComponent
     {
-        bool Apply();
-        string GetLootName();
-        bool IsCanNowUsed();
-        bool IsNeedUseFirstItem();
-        bool IsSelected();
-        int LoadAmountPrefs();
-        void OnPickUp(int amount);
-        void SaveAmountPrefs(int currAmount);
-        void SetObjectActive(bool isActive);
     }
 }

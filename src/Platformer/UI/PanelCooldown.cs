@@ -8,7 +8,8 @@ namespace Platformer.UI
     /// </summary>
     public class PanelCooldown : MonoBehaviour
     {
-        [SerializeField] private Image fillImage;
+        [SerializeField]
+        private Image fillImage;
 
         private float cooldownEnd;
         private float cooldownDuration;

@@ -11,7 +11,8 @@ namespace Platformer.UI
     {
         public enum SwipeDirection { Left, Right, Up, Down, Any }
 
-        [SerializeField] private float minSwipeDistance = 50;
+        [SerializeField]
+        private float minSwipeDistance = 50;
 
         private Vector2 startPosition;
         private bool isPressed;
