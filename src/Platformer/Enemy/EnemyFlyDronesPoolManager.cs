@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Platformer.Stats;
 using UnityEngine;
 
 namespace Platformer.Enemy
