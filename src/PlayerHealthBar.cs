@@ -66,5 +66,9 @@ public class PlayerHealthBar : MonoBehaviour {
             targetBar.color = targetColor;
             yield return null;
         }
+        // Flashing ends at full opacity.
+        Color restoredColor = targetBar.color;
+        restoredColor.a = 1f;
+        targetBar.color = restoredColor;
     }
 }

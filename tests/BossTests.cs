@@ -71,13 +71,20 @@ public class BossTests : EngineTest
         Assert.Equal(0, stats.TakeDamage(50));
         Assert.DoesNotContain(attacks, animator.GetBool);
 
+        // A player in the tube gets the fire attack; the boss dies while it breathes fire.
+        var fire = LevelHelpers.Named(boss, "fireSound").GetComponent<AudioSource>();
+        fire.clip = SceneBuilder.Clip("fire");
+        boss.IsPlayerInTube(true);
         boss.GetComponent<Rigidbody2D>().position = new Vector2(12, 0);
         EngineHost.Frame();
-        Assert.Contains(attacks, animator.GetBool);
+        Assert.True(animator.GetBool("AttackFire"));
         Assert.Equal(20, stats.TakeDamage(20));
         Assert.Equal(0.98f, bar.GetComponentInChildren<Image>().fillAmount, 3);
+        EngineHost.Run(1);
+        Assert.True(fire.isPlaying);
 
         stats.KillSelf();
+        Assert.False(fire.isPlaying);
         Assert.True(LoadPlatformer.IsPlanetBeaten(ProgresStates.LavaPlanet));
         Assert.False(LevelHelpers.Named(boss, "blockWayObject").activeSelf || bar.activeSelf);
         Assert.True(player.statsPlayer.IsInvulnerable);

@@ -81,6 +81,9 @@ public class GameBombshellTests : EngineTest
         EngineHost.Run(0.4f);
         Assert.True(loot.Apply());
         Assert.Equal(2, TableOfResults.Instance.UsedRockets);
+        // An item made after the scene load builds its pool on first use.
+        var late = Object.Instantiate(loot.gameObject).GetComponent<LootBombshelAutoTarget>();
+        Assert.True(late.Apply());
         loot.SaveAmountPrefs(7);
         EngineHost.SetDataFolder(Application.persistentDataPath);
         Assert.Equal(7, loot.LoadAmountPrefs());

@@ -225,6 +225,17 @@ public class LevelTests : EngineTest
         Assert.True(LevelHelpers.IsOpen(a.secondDoor) && LevelHelpers.IsOpen(b.secondDoor));
         Assert.Equal(Color.green, a.rightArrow.GetComponent<SpriteRenderer>().color);
         Assert.Equal(Color.red, a.leftArrow.GetComponent<SpriteRenderer>().color);
+
+        // An arrow lit while already on screen blinks at once.
+        a.room.SetEnabledLogic(false);
+        Camera.main.GetComponent<CameraPlatformer>().SetTarget(a.rightArrow.transform);
+        EngineHost.Run(3);
+        var right = a.rightArrow.GetComponent<SpriteRenderer>();
+        Assert.True(right.isVisible && right.color == Color.red);
+        a.room.SetEnabledLogic(true);
+        EngineHost.Run(0.3f);
+        Assert.Equal(Mathf.PingPong(Time.time, 1), right.color.r, 3);
+        Assert.InRange(right.color.r, 0.01f, 0.99f);
     }
 
     [Fact]

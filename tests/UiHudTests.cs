@@ -151,8 +151,14 @@ public class UiHudTests : EngineTest
     public void PlayersDeathFiresOnDoneOnce()
     {
         var action = HoldAction(out var bar, out var done);
+        // A bar shown once and hidden again hears nothing of the death.
+        var hidden = Make("Hidden");
+        Add<Slider>(hidden);
+        int heard = 0;
+        Activate(Add<ProgressAction>(hidden)).OnDone += () => heard++;
+        hidden.SetActive(false);
         PlayerController.CurrentPlayer.statsPlayer.KillSelf();
-        Assert.Equal(1, done[0]);
+        Assert.Equal((1, 0), (done[0], heard));
         EngineHost.Run(1);
         Assert.Equal((1f, 1), (bar.value, done[0]));
     }

@@ -143,8 +143,8 @@ namespace Platformer.Attack
                     XmlSerializer serializer = new XmlSerializer(typeof(WeaponsData));
                     FileStream dataFileStream = new FileStream(pathFile, FileMode.Open);
                     // DTDs are prohibited and there is no resolver, so the file can't pull in
-                    // external entities.
-                    XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                    // external entities. The reader closes the file also when reading throws.
+                    XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, CloseInput = true };
                     using (XmlReader xmlReader = XmlReader.Create(dataFileStream, readerSettings))
                         playerWeaponsData = serializer.Deserialize(xmlReader) as WeaponsData;
                     dataFileStream.Close();

@@ -251,11 +251,12 @@ public class LavaBossLogic : MonoBehaviour, ITargetForBomb, IIsDied {
 
     /// <summary>
     /// Every repeating Invoke and attack coroutine is stopped first, so nothing plays sounds or
-    /// attacks on the dead boss. ShowDeathBoss is started only after StopAllCoroutines for the same
-    /// reason.
+    /// attacks on the dead boss; the fire attack's looping sound is stopped with it. ShowDeathBoss
+    /// is started only after StopAllCoroutines for the same reason.
     /// </summary>
     private void StatsSystem_OnDied(StatsSystem statsSystem) {
         StopAllCoroutines();
+        fireSound.Stop();
 
         CancelInvoke(nameof(PlayAngrySound));
         CancelInvoke(nameof(EnableLowHealthEffect));

@@ -266,7 +266,7 @@ public class StoneBossLogic : MonoBehaviour, ITargetForBomb, IIsDied {
                 if (!itemRig2D) {
                     continue;
                 }
-                var hachRepulsionElement = item.GetHashCode();
+                var hachRepulsionElement = itemRig2D.GetHashCode();
                 if (!hashListRepulsionObjetc.Contains(hachRepulsionElement)) {
                     hashListRepulsionObjetc.Add(hachRepulsionElement);
                     var stuningHandler = item.GetComponent<IStunningHandller>();

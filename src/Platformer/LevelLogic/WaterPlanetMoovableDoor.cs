@@ -70,9 +70,8 @@ namespace Platformer.LevelLogic
                 return;
             }
             isOpenDoor = true;
-            // Stop by name does not halt coroutines started with an IEnumerator, so earlier lamp
-            // sequences can keep running.
-            StopCoroutine("EnableLamps");
+            // The door runs no coroutine but its lamp sequence, so this stops an earlier one.
+            StopAllCoroutines();
             StartCoroutine(EnableLamps(paramsOnScene.sprites[0], OpenDoorAction, direction));
         }
 
@@ -82,7 +81,7 @@ namespace Platformer.LevelLogic
         public void OpenDoorInAnyCase()
         {
             isOpenDoor = true;
-            StopCoroutine("EnableLamps");
+            StopAllCoroutines();
             StartCoroutine(EnableLamps(paramsOnScene.sprites[0], OpenDoorAction, SwipeController.SwipeDirection.Down));
         }
 
@@ -130,7 +129,7 @@ namespace Platformer.LevelLogic
                         }
                     }
                     isOpenDoor = true;
-                    StopCoroutine("EnableLamps");
+                    StopAllCoroutines();
                     StartCoroutine(EnableLamps(paramsOnScene.sprites[0], OpenDoorAction, direction));
                     return true;
                 }
@@ -151,6 +150,7 @@ namespace Platformer.LevelLogic
                 // it at the end.
                 doorTransform.gameObject.SetActive(true);
                 doorTransform.DOScaleX(1, 1);
+                StopAllCoroutines();
                 StartCoroutine(EnableLamps(paramsOnScene.sprites[1], null, direction));
             }
         }
@@ -170,6 +170,7 @@ namespace Platformer.LevelLogic
                 }
                 doorTransform.gameObject.SetActive(true);
                 doorTransform.DOScaleX(1, 1);
+                StopAllCoroutines();
                 StartCoroutine(EnableLamps(paramsOnScene.sprites[1], null, direction));
             }
         }

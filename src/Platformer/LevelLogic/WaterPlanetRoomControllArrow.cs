@@ -54,7 +54,12 @@ namespace Platformer.LevelLogic
         public void UpdateVisible()
         {
             if (isEnabledNow)
+            {
                 mainRenderer.color = Color.green;
+                // An arrow enabled while already on screen gets no OnBecameVisible.
+                if (mainRenderer.isVisible)
+                    OnBecameVisible();
+            }
             else
             {
                 mainRenderer.color = Color.red;

@@ -225,6 +225,7 @@ namespace Platformer.Player
         {
             jetpackParticle.Play(true);
             PlayerController.CurrentPlayer.playerSounds.PlayJetPack();
+            CancelInvoke("JatFireDeactivate");
         }
         /// <summary>
         /// A duration of zero or less leaves the effect running until JatFireDeactivate is called.
@@ -233,6 +234,8 @@ namespace Platformer.Player
         {
             jetpackParticle.Play(true);
             PlayerController.CurrentPlayer.playerSounds.PlayJetPack();
+            // A later activation replaces the pending end of an earlier timed one.
+            CancelInvoke("JatFireDeactivate");
             if (duration > 0) Invoke("JatFireDeactivate", duration);
         }
         public void JatFireDeactivate()

@@ -68,7 +68,8 @@ namespace Platformer.UI
 
         private void OnEnable()
         {
-            // Pools are created only by scene loads that happen while this object is enabled.
+            // Scene loads that happen while this object is enabled rebuild the pool;
+            // GetOnceForActivate builds one that none of them built.
             SceneManager.sceneLoaded += SceneManager_sceneLoaded;
         }
 
@@ -130,6 +131,10 @@ namespace Platformer.UI
         private Platformer.Attack.IBombAttack GetOnceForActivate()
         {
             Platformer.Attack.IBombAttack bombInstance;
+
+            // No scene load reached this object while it was enabled: the pool is built now.
+            if (!parentBombs)
+                SceneManager_sceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
 
             if (bombsPool.Count == 0)
                 bombInstance = InstantiateNewBomb();

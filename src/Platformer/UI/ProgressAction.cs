@@ -21,8 +21,15 @@ namespace Platformer.UI
         {
             progressBar.value = 0;
             increaseValue = false;
-            // Subscribed on every enable; removed only when the handler below runs.
+            // Subscribed on every enable; removed when the handler below runs or on disable.
             PlayerController.CurrentPlayer.statsPlayer.OnDied += StatsPlayer_OnDied;
+        }
+
+        void OnDisable()
+        {
+            // A scene unload may destroy the player first.
+            if (PlayerController.CurrentPlayer)
+                PlayerController.CurrentPlayer.statsPlayer.OnDied -= StatsPlayer_OnDied;
         }
 
         public event TweenCallback OnDone;
