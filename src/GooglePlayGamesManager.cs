@@ -25,12 +25,12 @@ public static class GooglePlayGamesManager
 
         // The builder enables saved games before Build; without EnableSavedGames the built
         // configuration gives no cloud save access.
-        PlayGamesClientConfiguration _config = new PlayGamesClientConfiguration.Builder()
+        PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder()
          .EnableSavedGames()
          .Build();
 
         // Custom initialization step
-        PlayGamesPlatform.InitializeInstance(_config);
+        PlayGamesPlatform.InitializeInstance(config);
         // Activate the Google Play Games platform
 
         PlayGamesPlatform.Activate();
@@ -70,7 +70,7 @@ public static class GooglePlayGamesManager
     public static bool IsInternetReady()
     {
         // Any reachability other than NotReachable counts as ready, including carrier data.
-        return (Application.internetReachability == NetworkReachability.NotReachable) ? false : true;
+        return Application.internetReachability != NetworkReachability.NotReachable;
     }
 
 

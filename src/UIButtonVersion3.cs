@@ -24,10 +24,10 @@ public class UIButtonVersion3 : MonoBehaviour
             {
                 // With childBase, the first child is animated, so the button needs at least one
                 // child.
-                currTransform = transform.transform.GetChild(0);
+                currTransform = transform.GetChild(0);
             } else
             {
-                currTransform = transform.transform;
+                currTransform = transform;
             }
             // Two yoyo loops go out and back in 1 s total. SetUpdate(true) ignores timeScale, so
             // the button animates while the game is paused.

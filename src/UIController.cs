@@ -94,8 +94,8 @@ public class UIController : MonoBehaviour
                 // Example: 37 of 120 gives 0.308 and "30%", because the cast truncates. maxHealth
                 // 0 skips the division, but health of 0 or below still hides the bar and frees it
                 // for the next boss.
-                progressBarSlide.value = (float)healthRemain / (float)maxHealth;
-                healthPercentText.text = ((int)((float)healthRemain / (float)maxHealth * 100f)).ToString() + "%";
+                progressBarSlide.value = (float)healthRemain / maxHealth;
+                healthPercentText.text = ((int)((float)healthRemain / maxHealth * 100f)).ToString() + "%";
             }
             if (healthRemain <= 0)
                 SlideAway();

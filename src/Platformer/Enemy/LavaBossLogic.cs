@@ -325,8 +325,7 @@ public class LavaBossLogic : MonoBehaviour, ITargetForBomb, IIsDied {
         animator.SetTrigger("IdlePlus");
         cameraFollow.LookedRange = 8.0f;
         cameraFollow.LockDirection(1);
-        var skryllinsOfView = 13.5f;
-        cameraFollow.SetSize(skryllinsOfView, 2f, true);
+        cameraFollow.SetSize(13.5f, 2f, true);
         Earthquake(5f);
 
         isAttackingNow = false;

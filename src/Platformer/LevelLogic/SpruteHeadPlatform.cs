@@ -61,7 +61,7 @@ namespace Platformer.LevelLogic
             {
                 // On death the head drops under physics and is destroyed 20 seconds later.
                 rigidbody2D.isKinematic = false;
-                Destroy(transform.gameObject, 20f);
+                Destroy(gameObject, 20f);
             }
             // Always reports zero damage dealt, even on an accepted hit.
             return 0;

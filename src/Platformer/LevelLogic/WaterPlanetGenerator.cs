@@ -44,11 +44,9 @@ namespace Platformer.LevelLogic
             cameraPlatformer.SetTarget(cameraPosition);
             PlatformerUI.Instance.HideControllUI(true, 1);
             // Spawners are enabled before the animation while the camera shows the generator.
-            GameObject[] spawners = this.spawners;
             for (int i = 0; i < spawners.Length; i++)
             {
-                GameObject item = spawners[i];
-                item.SetActive(true);
+                spawners[i].SetActive(true);
             }
             activeParticle.Play();
             animator.SetTrigger("Activate");
@@ -73,7 +71,7 @@ namespace Platformer.LevelLogic
             yield return new WaitForSeconds(1f);
             // Lowers flasks at 1.5 units per second until y is -3.56 or below; starting below
             // that, nothing moves.
-            while (localPosition.y > (-3.56f))
+            while (localPosition.y > -3.56f)
             {
                 localPosition.y -= Time.deltaTime * 1.5f;
                 colbe1Transform.localPosition = localPosition;

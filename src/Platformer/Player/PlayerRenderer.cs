@@ -181,14 +181,12 @@ namespace Platformer.Player
         /// </summary>
         public void HitLeg()
         {
-            int value = Random.Range(0, 2);
-            SetRandomValue(value);
+            SetRandomValue(Random.Range(0, 2));
             animator.SetTrigger("HitLegTrig");
         }
         public void HitArm()
         {
-            int value = Random.Range(0, 3);
-            SetRandomValue(value);
+            SetRandomValue(Random.Range(0, 3));
             animator.SetTrigger("HitArmTrig");
         }
 
@@ -209,8 +207,7 @@ namespace Platformer.Player
             {
                 timeNextShowIDle = Time.time + 10;
                 PlayerController.CurrentPlayer.playerSounds.PlayIdleSound();
-                int value = Random.Range(0, 3);
-                SetRandomValue(value);
+                SetRandomValue(Random.Range(0, 3));
                 animator.SetTrigger("RandomIdleTrig");
             }
         }

@@ -80,7 +80,7 @@ namespace Platformer.UI
 
         private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1)
         {
-            parentBombs = new GameObject("Bombshells pool").GetComponent<Transform>();
+            parentBombs = new GameObject("Bombshells pool").transform;
             bombsPool = new List<Platformer.Attack.IBombAttack>();
             // The pool starts empty. GetOnceForActivate creates bombs on demand until this
             // coroutine has filled it.
@@ -176,7 +176,7 @@ namespace Platformer.UI
         private Platformer.Attack.IBombAttack InstantiateNewBomb()
         {
             // bombPrefab must carry a component that implements IBombAttack.
-            GameObject bombInstance = (GameObject)Instantiate(bombPrefab, parentBombs);
+            GameObject bombInstance = Instantiate(bombPrefab, parentBombs);
             Platformer.Attack.IBombAttack bombAttack = bombInstance.GetComponent<Platformer.Attack.IBombAttack>();
             bombsPool.Add(bombAttack);
             return bombAttack;
@@ -295,8 +295,7 @@ namespace Platformer.UI
 
             if (isCanNowUsed)
             {
-                var temp = GetFirstTargetsInCircle(currPlayer.transform.position);
-                isCanNowUsed = temp != null;
+                isCanNowUsed = GetFirstTargetsInCircle(currPlayer.transform.position) != null;
             }
 
             lightActivate.SetActive(isCanNowUsed);
