@@ -46,20 +46,20 @@ public static class GooglePlayGamesManager
 
 
         // Passing false asks for a non-silent sign-in, so the platform may show its sign-in UI.
-        PlayGamesPlatform.Instance.Authenticate(OnAuthentiacate, false);
+        PlayGamesPlatform.Instance.Authenticate(OnAuthenticate, false);
     }
 
-    private static void OnAuthentiacate(bool sucsses)
+    private static void OnAuthenticate(bool success)
     {
-        isAuthenticated = sucsses;
+        isAuthenticated = success;
 
 
         // The null check skips raising the event when nothing has subscribed.
         if (OnAuthenticateGPG != null)
-            OnAuthenticateGPG(sucsses);
+            OnAuthenticateGPG(success);
 
 
-        AnalyticsManager.LogEvent(AnalyticsEvents.Custom, "Google Play Game services Authenticate:" + sucsses);
+        AnalyticsManager.LogEvent(AnalyticsEvents.Custom, "Google Play Game services Authenticate:" + success);
     }
 
 

@@ -60,10 +60,10 @@ namespace Platformer.Enemy
 
         public void RefreshCollider()
         {
-            boxCollider2D.size = defaultSize; // Сбрасываю обратно размер ColliderClass, чтобы он опять стал стандартным
-            boxCollider2D.enabled = false; // Отключаю ColliderClass, чтобы перестал провоцировать в данный момент. Для правильной работы алгоритма
+            boxCollider2D.size = defaultSize; // Сбрасываю обратно размер Collider, чтобы он опять стал стандартным
+            boxCollider2D.enabled = false; // Отключаю Collider, чтобы перестал провоцировать в данный момент. Для правильной работы алгоритма
             // While disabled for one second, the zone cannot fire enter events.
-            Invoke("DelayEnableCollider", 1); // Включаяю ColliderClass задержанно, чтобы он сработал на выход из ColliderClass и наватился уже с нормальным парасметрами смещения и Сужениями Экран
+            Invoke("DelayEnableCollider", 1); // Включаяю Collider задержанно, чтобы он сработал на выход из Collider и наватился уже с нормальным парасметрами смещения и Сужениями Экран
         }
 
         public bool EnableCollider

@@ -260,15 +260,15 @@ public class StoneBossLogic : MonoBehaviour, ITargetForBomb, IIsDied {
         // colliders. The force is scaled by mass so every body gets the same velocity change.
         var touchedObjects = Physics2D.OverlapBoxAll(transform.position, new Vector2(60, 25), 0, repulsionLayers);
         if (touchedObjects.Length > 0) {
-            List<int> hashListRepulsionObjetc = new List<int>();
+            List<int> hashListRepulsionObject = new List<int>();
             foreach (var item in touchedObjects) {
                 var itemRig2D = item.GetComponent<Rigidbody2D>();
                 if (!itemRig2D) {
                     continue;
                 }
-                var hachRepulsionElement = itemRig2D.GetHashCode();
-                if (!hashListRepulsionObjetc.Contains(hachRepulsionElement)) {
-                    hashListRepulsionObjetc.Add(hachRepulsionElement);
+                var hashRepulsionElement = itemRig2D.GetHashCode();
+                if (!hashListRepulsionObject.Contains(hashRepulsionElement)) {
+                    hashListRepulsionObject.Add(hashRepulsionElement);
                     var stuningHandler = item.GetComponent<IStunningHandller>();
                     if (stuningHandler != null) {
                         stuningHandler.SetStunned(0.5f);

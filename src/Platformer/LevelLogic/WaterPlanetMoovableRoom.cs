@@ -55,7 +55,7 @@ namespace Platformer.LevelLogic
         /// <summary>
         /// Set by the first confirmed swipe; after that, PlayerOnLeverOnceActivate does nothing.
         /// </summary>
-        private bool isActivetaOne;
+        private bool isActivatedOnce;
 
         private Vector2 velocity;
 
@@ -120,7 +120,7 @@ namespace Platformer.LevelLogic
 
         public void PlayerOnLeverOnceActivate()
         {
-            if (!isActivetaOne && !isMoovingNow && isActive)
+            if (!isActivatedOnce && !isMoovingNow && isActive)
             {
                 // Freezes the arrow colours while the swipe prompt is up; OnSwipeCancel re-enables
                 // them.
@@ -184,7 +184,7 @@ namespace Platformer.LevelLogic
         {
             // Only a confirmed swipe sets this. Moves started with MoveToNextPosition(bool) leave
             // it unchanged.
-            isActivetaOne = true;
+            isActivatedOnce = true;
             MoveToNextPosition(false);
         }
 

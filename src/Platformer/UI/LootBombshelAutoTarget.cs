@@ -189,9 +189,9 @@ namespace Platformer.UI
         {
             // The circle centre is shifted 4 units along x, scaled by the facing value, and has a
             // radius of distanceBombshell. The buffer keeps at most sizeArrayTargets colliders.
-            Vector2 checkCicrlePosition = playerPosition + Vector2.right * 4 * PlayerController.CurrentPlayer.GetPlayerFaceDirection();
+            Vector2 checkCirclePosition = playerPosition + Vector2.right * 4 * PlayerController.CurrentPlayer.GetPlayerFaceDirection();
             List<TargetsForBomb> nearestTarget = new List<TargetsForBomb>();
-            int countTargets = Physics2D.OverlapCircleNonAlloc(checkCicrlePosition, distanceBombshell, targetsEnemyAttack, targetLayer.value);
+            int countTargets = Physics2D.OverlapCircleNonAlloc(checkCirclePosition, distanceBombshell, targetsEnemyAttack, targetLayer.value);
             if (countTargets > 0)
                 RayToTargetInCircle(nearestTarget, playerPosition, countTargets);
             return nearestTarget;
@@ -244,8 +244,8 @@ namespace Platformer.UI
         /// </summary>
         private TargetsForBomb GetFirstTargetsInCircle(Vector2 playerPosition)
         {
-            Vector2 checkCicrlePosition = playerPosition + Vector2.right * 4 * PlayerController.CurrentPlayer.GetPlayerFaceDirection();
-            int countTargets = Physics2D.OverlapCircleNonAlloc(checkCicrlePosition, distanceBombshell, targetsEnemyAttack, targetLayer.value);
+            Vector2 checkCirclePosition = playerPosition + Vector2.right * 4 * PlayerController.CurrentPlayer.GetPlayerFaceDirection();
+            int countTargets = Physics2D.OverlapCircleNonAlloc(checkCirclePosition, distanceBombshell, targetsEnemyAttack, targetLayer.value);
 
             if (countTargets > 0)
                 return RayToTargetInCircleFirst(playerPosition, countTargets);

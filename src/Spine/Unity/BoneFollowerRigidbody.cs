@@ -128,12 +128,12 @@ namespace Spine.Unity
             }
 
             // Handle scale and flip.
-            bool debug = false;
+            bool isScaleFollowed = false;
             Vector3 localScale;
             if (followLocalScale)
             {
                 localScale = new Vector3(bone.scaleX, bone.scaleY, 1f);
-                debug = true;
+                isScaleFollowed = true;
             }
             else
                 localScale = new Vector3(thisTransform.localScale.x, Mathf.Abs(thisTransform.localScale.y), thisTransform.localScale.z); // the flip below sets y's sign anew each step
@@ -142,11 +142,11 @@ namespace Spine.Unity
                 // Y scale is negated when exactly one of flipX or flipY is set. For example, flipX
                 // true and flipY false gives -1, and both true gives 1.
                 localScale.y *= (bone.skeleton.flipX ^ bone.skeleton.flipY) ? -1f : 1f;
-                debug = true;
+                isScaleFollowed = true;
             }
             // Scale is written only when one of the scale options is on. Otherwise the transform's
             // scale is left untouched.
-            if (debug) thisTransform.localScale = localScale;
+            if (isScaleFollowed) thisTransform.localScale = localScale;
 
         }
     }
